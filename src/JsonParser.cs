@@ -1,0 +1,36 @@
+using System;
+
+public class JsonParser
+{
+    public static int lastIndex = 0;
+    public static string lastString = string.Empty;
+    public static T Parse<T>(string str, out bool suc)
+    {
+        // lastString is not reset here, so it keeps the text from the last failed parse.
+        lastIndex = 0;
+        var jreader = new Pathfinding.Serialization.JsonFx.JsonReader(str);
+        suc = true;
+        try
+        {
+            suc = true;
+            return (T)jreader.Deserialize(0, typeof(T));
+        }
+        catch (Exception ex)
+        {
+            lastIndex = jreader.GetParsingIndex();
+            lastString = jreader.getLastString();
+            TestInfoOut.SetOutInfo(lastIndex.ToString());
+            TestInfoOut.SetOutInfo(lastString);
+            Debuger.LogError(lastString);
+            suc = false;
+            // Returns null for reference types; check suc to tell failure apart.
+            return default(T);
+        }
+    }
+
+    public static T Parse<T>(string str)
+    {
+        var suc = true;
+        return Parse<T>(str, out suc);
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+using LuaInterface;
+using LuaFramework;
+
+
+public class UIBindChild_Image_fillamount : UIBindChildBase
+{
+
+    protected void UpdateData(object data)
+    {
+        Image img = transform.GetComponent<Image>();
+        if (img != null) {
+            // Unboxing needs a boxed float. A boxed double or int throws InvalidCastException.
+            img.fillAmount = (float)data;     
+        }
+    }
+
+    
+}
