@@ -1,0 +1,18 @@
+namespace LuaFramework
+{
+    /// <summary>
+    /// SDK ids. The arrays are indexed by AppConst.nLoginType (ChannelType: test_fj, google).
+    /// </summary>
+    public static class KeyConst
+    {
+        public static string[] strTalkingDataID = { "YOUR_TALKINGDATA_APP_ID", "YOUR_TALKINGDATA_APP_ID" };
+        public static string[] strTalkingDataChanel = { "test_fj", "google" };
+
+        public static string strHelpShiftKey = "YOUR_HELPSHIFT_API_KEY";
+        public static string strHelpShiftDomain = "YOUR_HELPSHIFT_DOMAIN";
+        public static string strHelpShiftID = "YOUR_HELPSHIFT_APP_ID";
+
+        /// <summary>Java class that receives the activity at start, per channel.</summary>
+        public static string[] strMainClass = { "YOUR_MAIN_CLASS", "YOUR_MAIN_CLASS" };
+    }
+}

@@ -1,0 +1,104 @@
+// Stand-in for the Unity engine's asset loading (namespace UnityStandIn): reads the placeholder text
+// format that stands for prefabs, bundles and scenes.
+//   == assetName [@Type]           starts an asset; @Type makes a plain asset of that type
+//   path | key=value ... | Type ...   one GameObject (settings: tag layer active pos scale size)
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+
+namespace UnityStandIn
+{
+    internal static class Placeholders
+    {
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+        // The GameObjects come back as templates outside the scene.
+        internal static List<UnityEngine.Object> Parse(string text, string fileName)
+        {
+            var assets = new List<UnityEngine.Object>();
+            var nodes = new Dictionary<string, GameObject>();
+            string[] lines = text.Split('\n');
+            for (int n = 0; n < lines.Length; n++)
+            {
+                string line = lines[n].Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.StartsWith("=="))
+                {
+                    string[] head = line.Substring(2).Split('@');
+                    nodes.Clear();
+                    if (head.Length > 1)
+                    {
+                        var plain = (UnityEngine.Object)UnityEngine.Object.New(FindType(head[1].Trim(), fileName, n));
+                        plain.name = head[0].Trim();
+                        assets.Add(plain);
+                    }
+                    continue;
+                }
+                string[] fields = line.Split('|');
+                string path = fields[0].Trim();
+                int slash = path.LastIndexOf('/');
+                var go = new GameObject(path.Substring(slash + 1), true);
+                if (slash < 0) assets.Add(go);
+                else
+                {
+                    GameObject parent;
+                    if (!nodes.TryGetValue(path.Substring(0, slash), out parent))
+                        throw new FormatException(fileName + " line " + (n + 1) + ": no parent line for " + path);
+                    parent.transform.AddChild(go.transform, -1);
+                }
+                nodes[path] = go;
+                if (fields.Length > 2)
+                    foreach (string type in fields[2].Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                        go.AddComponent(FindType(type, fileName, n));
+                if (fields.Length > 1)
+                    foreach (string setting in fields[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                        Apply(go, setting);
+            }
+            return assets;
+        }
+
+        static void Apply(GameObject go, string setting)
+        {
+            int eq = setting.IndexOf('=');
+            string key = setting.Substring(0, eq), value = setting.Substring(eq + 1);
+            string[] parts = value.Split(',');
+            float[] v = new float[3];
+            for (int i = 0; i < parts.Length && i < 3; i++) float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]);
+            switch (key)
+            {
+                case "tag": go.tag = value; break;
+                case "layer": go.layer = int.TryParse(value, out int layer) ? layer : LayerMask.NameToLayer(value); break; break;
+                case "active": go.activeSelfField = value != "0"; break;
+                case "pos": go.transform.localPosition = new Vector3(v[0], v[1], v[2]); break;
+                case "scale": go.transform.localScale = new Vector3(v[0], v[1], v[2]); break;
+                case "size":
+                    if (go.transform is RectTransform rt) rt.sizeDelta = new Vector2(v[0], v[1]);
+                    BoxCollider box = go.GetComponent<BoxCollider>();
+                    if (box != null) box.size = new Vector3(v[0], v[1], parts.Length > 2 ? v[2] : box.size.z);
+                    break;
+                default: throw new FormatException("unknown placeholder setting " + setting);
+            }
+        }
+
+        // By simple name in every loaded assembly; the game's and the plug-ins' are loaded first.
+        static Type FindType(string name, string fileName, int line)
+        {
+            Type found;
+            if (types.TryGetValue(name, out found)) return found;
+            foreach (string assembly in new[] { "Game", "Plugins" })
+                try { Assembly.Load(assembly); } catch (Exception) { }
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] all;
+                try { all = a.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { all = e.Types; }
+                foreach (Type t in all)
+                    if (t != null && (t.Name == name || t.FullName == name) && typeof(UnityEngine.Object).IsAssignableFrom(t))
+                        return types[name] = t;
+            }
+            throw new FormatException(fileName + " line " + (line + 1) + ": unknown type " + name);
+        }
+    }
+}
