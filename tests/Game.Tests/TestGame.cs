@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityStandIn;
 using Xunit;
@@ -10,6 +11,11 @@ using Xunit;
 // Starts the game as the player does: a fresh host, the game's scene, the frame loop.
 static class TestGame
 {
+    static string Root([CallerFilePath] string file = "")
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
+    }
+
     public static string NewFolder()
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -21,6 +27,7 @@ static class TestGame
     public static string Start(string persistent = null, params (string name, string code)[] lua)
     {
         Host.Reset();
+        Host.AssetsPath = Path.Combine(Root(), "Assets");
         Host.PersistentDataPath = persistent ?? NewFolder();
         AppConst.LuaPath = NewFolder();
         foreach (var file in lua)
