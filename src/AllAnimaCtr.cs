@@ -145,7 +145,7 @@ public class AllAnimaCtr : MonoBehaviour {
 		data.DownObj.transform.SetParent (transform);
 		data.DownObj.transform.localScale = Vector3.one;
 		data.DownObj.transform.position = vPos;
-		tempanima = data.UpObj.GetComponent<BuilderAnima> ();
+		tempanima = data.DownObj.GetComponent<BuilderAnima> ();
 		tempanima.nCurAnima = new int[2];
 		tempanima.nCurAnima [0] = 3;
 		tempanima.nCurAnima [1] = 3;

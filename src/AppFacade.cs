@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using LuaFramework;
+using UnityEngine;
 
 /// <summary>
 /// Keeps the managers by name so scripts can reach each other, and restarts the game.
@@ -35,12 +36,13 @@ public class AppFacade
     }
 
     /// <summary>
-    /// Puts every manager back to its starting state and runs the game's start again.
+    /// Puts every manager back to its starting state and loads the scene again, whose Main starts
+    /// the game anew (so the UI the last run built is gone).
     /// </summary>
     public static void RestartApp()
     {
         foreach (Base manager in Instance.managers.Values)
             manager.Reset();
-        Instance.GetManager<GameManager>("GameManager").Init();
+        Application.LoadLevel(Application.loadedLevelName);
     }
 }

@@ -317,7 +317,7 @@ public class FJSDK : channelSDK
     }
     private void SaveGuestLoginAccount()
     {
-        dbmager.SetDBCtr(DBCtrlType.Type_Updata, strNameGuset, Encoding.UTF8.GetBytes(m_Username + ":" + m_Password));
+        dbmager.SetDBCtr(DBCtrlType.Type_Updata, strNameGuset, Encoding.UTF8.GetBytes(m_GuestUsername + ":" + m_GuestPassword));
         dbmager.SetDBCtr(DBCtrlType.Type_Updata, strLoginType, Encoding.UTF8.GetBytes("0"));
     }
     private void ResetLoginType() // 登出

@@ -6,8 +6,8 @@ public class JsonParser
     public static string lastString = string.Empty;
     public static T Parse<T>(string str, out bool suc)
     {
-        // lastString is not reset here, so it keeps the text from the last failed parse.
         lastIndex = 0;
+        lastString = string.Empty;
         var jreader = new Pathfinding.Serialization.JsonFx.JsonReader(str);
         suc = true;
         try

@@ -194,7 +194,7 @@ public class NoviceGuideCtr : MonoBehaviour
 		WorldCamera = Util.Get<Transform>(gamemager.GUIRoot, "Canvas/GuiCamera");
 	}
 	/// <summary>
-	/// Reverse lookup. Returns the key whose value is strname, or a fixed fallback name when
+	/// Reverse lookup. Returns the key whose value is strname, or the first portrait's key when
 	/// nothing matches.
 	/// </summary>
 	public string GetPlayerPicname(string strname)
@@ -206,7 +206,7 @@ public class NoviceGuideCtr : MonoBehaviour
 				return a.Key;
 			}
 		}
-		return "ren1";
+		return "ren_1";
 	}
 
 
@@ -415,14 +415,13 @@ public class NoviceGuideCtr : MonoBehaviour
 		if(nQuestType != 4)//按钮点击不需要存储
 		{
 			// All sibling indices are read before any transform is moved, because reparenting an
-			// earlier entry shifts the indices of later siblings under the same parent.
+			// earlier entry shifts the indices of later siblings under the same parent. A null entry
+			// keeps its slot, so DepthList[i] belongs to SrcTrans[i].
 			DepthList.Clear();
 			////record the datetimer
 			for(int j = 0; j < SrcTrans.Length; j++)
 			{
-				if(SrcTrans[j] == null)
-					continue;
-				DepthList.Add(SrcTrans[j].GetSiblingIndex());
+				DepthList.Add(SrcTrans[j] == null ? -1 : SrcTrans[j].GetSiblingIndex());
 			}
 			for(int i = 0; i < SrcTrans.Length; i++)
 			{
@@ -718,10 +717,9 @@ public class NoviceGuideCtr : MonoBehaviour
 		}
 		nFingerDir = nDir;
 		fWaitToNext = fToNext;
-		// Values under 0.1 s become 0.5 s here, while AddBtnListener uses 0.2 s. For example,
-		// fToNext 0 waits 0.5 s before ActGuide.
+		// Values under 0.1 s become 0.2 s, as the field says and AddBtnListener does.
 		if(fWaitToNext < 0.1f)
-			fWaitToNext = 0.5f;
+			fWaitToNext = 0.2f;
 		SetInfo(fpos, strIcon, strInfo, strTalker, GuildEvent, fDelay);
 	}
 

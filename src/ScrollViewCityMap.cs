@@ -58,7 +58,9 @@ public class ScrollViewCityMap : ScrollRect
     {
         bMoving = false;
         bCheckOut = true;
-        Place(content.localPosition, 1);
+        // Before the city is first shown the view has not woken, and there is nothing to place.
+        if (content != null)
+            Place(content.localPosition, 1);
     }
 
     protected override void LateUpdate()

@@ -11,8 +11,7 @@ public class UIBindChild_Image_fillamount : UIBindChildBase
     {
         Image img = transform.GetComponent<Image>();
         if (img != null) {
-            // Unboxing needs a boxed float. A boxed double or int throws InvalidCastException.
-            img.fillAmount = (float)data;     
+            img.fillAmount = (float)System.Convert.ToDouble(data);     
         }
     }
 

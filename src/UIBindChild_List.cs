@@ -7,7 +7,7 @@ using UnityEngine;
 /// of the row's widgets by key. Its first child is the template row and row 0; further rows are
 /// copies placed after it, so a row's sibling index is its entry number less one. Each bind child
 /// of a row is sent "Bind" with the list and the row, and is answered through "reqUpdateData";
-/// rows left over from longer data are sent "Delete" and hidden.
+/// rows left over from longer data are sent "Delete" (once bound) and hidden.
 /// </summary>
 public class UIBindChild_List : UIBindChildBase
 {
@@ -17,9 +17,9 @@ public class UIBindChild_List : UIBindChildBase
     private string strBaseUiName = string.Empty;
     private Hashtable mData;
     /// <summary>
-    /// Rows made for the current data.
+    /// Rows made for the current data, and the most rows bound so far.
     /// </summary>
-    private int nCount = 0;
+    private int nCount = 0, nBound = 0;
 
     public void SetBaseUiName(string strName)
     {
@@ -37,7 +37,8 @@ public class UIBindChild_List : UIBindChildBase
         for (int i = nCount; i < transform.childCount; i++)
         {
             Transform row = transform.GetChild(i);
-            SendToRow(row, "Delete", null);
+            if (i < nBound)
+                SendToRow(row, "Delete", null);
             row.gameObject.SetActive(false);
         }
     }
@@ -62,6 +63,7 @@ public class UIBindChild_List : UIBindChildBase
             row.SetParent(transform, false);
         }
         nCount++;
+        nBound = Math.Max(nBound, nCount);
         row.gameObject.SetActive(true);
         SendToRow(row, "Bind", new object[] { transform, row });
     }

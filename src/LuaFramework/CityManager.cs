@@ -506,8 +506,6 @@ namespace LuaFramework
                 Util.Log("root" + nPos + " Is Null!!", true);
                 return;
             }
-            // up and down are cached in fields; RemoveBuildAnima hides whichever pair was set here
-            // last, not necessarily the one of the removed position.
             citybuildanima = CityTrans.FindChild("Build").gameObject;
             build_root = citybuildanima.transform.FindChild(nPos.ToString()).gameObject;
             up = build_root.transform.FindChild("up").gameObject;
@@ -562,8 +560,8 @@ namespace LuaFramework
                 GameObject.Destroy(BuildAnima[nPos].UpObj, 1);
                 BuildAnima[nPos] = null;
                 BuildAnima.Remove(nPos);
-                up.SetActive(false);
-                down.SetActive(false);
+                root.transform.FindChild("up").gameObject.SetActive(false);
+                root.transform.FindChild("down").gameObject.SetActive(false);
 
             }
         }

@@ -1732,7 +1732,7 @@ namespace LuaFramework
         public void SetSystemTime(long time1, long time2)
         {
             SystemTime = time1;
-            GameTime = (long)Time.unscaledTime * 1000;
+            GameTime = (long)(Time.unscaledTime * 1000);
         }
 
         public void GetStartTime(out long SeverTime, out long LocalTime)
@@ -1743,7 +1743,7 @@ namespace LuaFramework
 
         public long GetCurServerTime()
         {
-            long NowTime = (long)Time.unscaledTime * 1000 - GameTime;
+            long NowTime = (long)(Time.unscaledTime * 1000) - GameTime;
             return SystemTime + NowTime;
         }
         #endregion

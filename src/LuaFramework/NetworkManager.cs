@@ -54,7 +54,7 @@ namespace LuaFramework
         public float send_time_out_set = 10;
         public bool bShowRecvMsg = false;
 
-        Queue<eReconennectMsgType> m_ReconnectAsyncMsg = new Queue<eReconennectMsgType>();
+        System.Collections.Concurrent.ConcurrentQueue<eReconennectMsgType> m_ReconnectAsyncMsg = new System.Collections.Concurrent.ConcurrentQueue<eReconennectMsgType>();
 
         public void PushReconnectAsyncMsg(eReconennectMsgType msg)
         {
@@ -67,8 +67,10 @@ namespace LuaFramework
         private void DealNetWorkAsyncMsg()
         {
             // Socket callbacks run off the main thread and only enqueue a message type; the Unity
-            // UI, Invoke and script calls happen here, inside Update on the main thread.
-            foreach (eReconennectMsgType msg in m_ReconnectAsyncMsg)
+            // UI, Invoke and script calls happen here, inside Update on the main thread. Each message
+            // is taken off the queue before it is handled, so one queued meanwhile is not lost.
+            eReconennectMsgType msg;
+            while (m_ReconnectAsyncMsg.TryDequeue(out msg))
             {
                 switch (msg)
                 {
@@ -94,10 +96,6 @@ namespace LuaFramework
                     case eReconennectMsgType.DoConnect: Invoke("Reconnect", 0.1f); break;
                 }
             }
-            // Cleared after the loop, because changing the queue while enumerating it throws. A
-            // message queued by another thread during the loop could be dropped here without being
-            // handled.
-            m_ReconnectAsyncMsg.Clear();
         }
 
         /// <summary>
@@ -830,6 +828,7 @@ namespace LuaFramework
         {
             // OnDestroy only closes the socket; the rest of the state is reset by hand below.
             OnDestroy();
+            CancelInvoke();
             ClientSock = null;
             MsgList = new List<MemBlock>();
             SocketList = new ArrayList();
@@ -850,9 +849,7 @@ namespace LuaFramework
             fHeartRepeatTime = 10;
             fCheckReconnectTime = 2;
             bCheckNoConnect = false;
-            // The pool is created only in Awake, so after Reset no received data can be stored
-            // until a new pool is set.
-            m_msgPool = null;
+            m_msgPool = new MemPool(100, 4096);
             fStartConnectTime = 0;
             nLoopCount = 0;
             bShowRecvMsg = false;

@@ -632,6 +632,7 @@ namespace LuaFramework {
 
             if (request == null || request.asset == null)
             {
+                WaitToCreateList.Remove(name);
                 Util.CallMethod("panel_create", "CallPanelFinish", nfun, null);
                 Util.Log(name + " is No exit", true);
                 yield break;
@@ -722,6 +723,8 @@ namespace LuaFramework {
             {
                 if (ab == null)
                 {
+                    WaitToCreateList.Remove(name);
+                    Util.CallMethod("panel_create", "CallPanelFinish", nfun, null);
                     Util.Log(name + "is load Faile", true);
                     return;
                 }

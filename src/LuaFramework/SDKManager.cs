@@ -179,9 +179,9 @@ namespace LuaFramework
                     Util.Log(e.ToString(), true, false);
                 }
             }
-            // Runs whether or not the platform SDKs were started, and it passes a null activity
-            // and class to the channel.
-            if(AppConst.nLoginType == (int)ChannelType.test_fj)
+            // Without the platform SDKs, the test channel is still made, with a null activity and
+            // class.
+            else if(AppConst.nLoginType == (int)ChannelType.test_fj)
             {
                 FJSDK newFJSDK = gameObject.AddComponent<FJSDK>();
                 SDKScr = newFJSDK;

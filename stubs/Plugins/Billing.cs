@@ -1,8 +1,10 @@
 // Stand-in for the Google in-app billing plug-in (AndroidInAppPurchaseManager, BillingResult,
 // GooglePurchaseTemplate, AndroidInventory) and the iOS purchase type IAPiOS. There is no store:
-// setup and product retrieval succeed with an empty inventory, and a purchase answers as cancelled
-// by the user (-1005), so nothing is ever paid. Only a test may make the next purchase succeed,
-// through TestNextPurchase. Answers come on the next frame, as the store's would come later.
+// setup and product retrieval succeed with the purchases owned and not yet consumed (kept across
+// starts, as the store keeps them), a purchase of an owned SKU answers 7 (already owned), and any
+// other purchase answers as cancelled by the user (-1005), so nothing is ever paid. Only a test may
+// make the next purchase succeed, through TestNextPurchase. Answers come on the next frame, as the
+// store's would come later.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -66,7 +68,8 @@ public class AndroidInAppPurchaseManager : MonoBehaviour
     public bool IsConnected { get; private set; }
     public bool IsInventoryLoaded { get; private set; }
     public bool IsProductRetrievingInProcess { get; private set; }
-    public AndroidInventory Inventory { get; private set; } = new AndroidInventory();
+    public AndroidInventory Inventory { get { return inventory; } }
+    private static AndroidInventory inventory = new AndroidInventory();
 
     // For tests only: the next Purchase succeeds with this purchase, which joins the inventory.
     public static void TestNextPurchase(GooglePurchaseTemplate purchase)
@@ -103,6 +106,11 @@ public class AndroidInAppPurchaseManager : MonoBehaviour
         nextPurchase = null;
         answers.Add(() =>
         {
+            if (Inventory.Purchases.Exists(p => p.SKU == sku))
+            {
+                ActionProductPurchased?.Invoke(new BillingResult(7, "Item Already Owned."));
+                return;
+            }
             if (purchase == null)
             {
                 ActionProductPurchased?.Invoke(new BillingResult(-1005, "User cancelled."));

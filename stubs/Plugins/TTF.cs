@@ -169,12 +169,15 @@ namespace Elnonia.EmojiAssist.TTF
         public SbixTable sbix { get; private set; }
         public FontReader reader { get; private set; }
 
+        // Setting: the folder that stands for the device's root, under which a device path is read.
+        public static string DeviceRoot = string.Empty;
+
         // Null when the file cannot be read or lacks a cmap, maxp or sbix table.
         public static TTFFont Read(string path)
         {
             try
             {
-                FontReader reader = new FontReader(File.ReadAllBytes(path));
+                FontReader reader = new FontReader(File.ReadAllBytes(DeviceRoot + path));
                 reader.Position = 4;
                 int numTables = reader.ReadUInt16();
                 Dictionary<string, long> tables = new Dictionary<string, long>();

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.AndroidJavaObject, AndroidJavaClass, AndroidJNI,
 // AndroidJNIHelper, jvalue): the bridge to the Android device's Java side. There is no device: each
-// call is recorded in UnityStandIn.AndroidBridge.Calls and answers its type's default.
+// call is recorded in UnityStandIn.AndroidBridge.Calls and answers its type's default, or what a
+// test set in AndroidBridge.Answers.
 using System;
 using System.Collections.Generic;
 using UnityStandIn;
@@ -12,11 +13,17 @@ namespace UnityStandIn
     public static class AndroidBridge
     {
         public static readonly List<AndroidCall> Calls = new List<AndroidCall>();
+        // What the Java side answers, by method or field name, as a test sets it (an exception is
+        // thrown); a name not set answers its type's default. Host.Reset leaves it.
+        public static readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
 
         internal static T Record<T>(string className, string method, object[] args)
         {
             Calls.Add(new AndroidCall(className, method, args ?? new object[0]));
-            return default(T);
+            object answer;
+            if (!Answers.TryGetValue(method, out answer)) return default(T);
+            if (answer is Exception) throw (Exception)answer;
+            return (T)answer;
         }
     }
 }

@@ -64,6 +64,9 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
         public static void Quit() { Host.QuitRequested = true; }
+        public static string loadedLevelName { get { return Host.SceneName; } }
+        // The scene is replaced at the end of the frame, as in Unity.
+        public static void LoadLevel(string name) { Host.nextScene = name; }
     }
 
     public static class Screen

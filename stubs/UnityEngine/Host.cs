@@ -48,6 +48,7 @@ namespace UnityStandIn
         internal static readonly List<Scheduler.Invocation> invokes = new List<Scheduler.Invocation>();
         internal static readonly List<KeyValuePair<UnityEngine.Object, double>> destroyQueue = new List<KeyValuePair<UnityEngine.Object, double>>();
         static readonly List<Event> mouseEvents = new List<Event>();
+        static KeyCode? key;
 
         static string FindAssets(string dir)
         {
@@ -61,6 +62,7 @@ namespace UnityStandIn
         public static GameObject[] LoadScene(string path)
         {
             if (!File.Exists(path)) path = Path.Combine(Path.GetDirectoryName(AssetsPath), path);
+            SceneName = Path.GetFileNameWithoutExtension(path);
             var roots = new List<GameObject>();
             foreach (UnityEngine.Object o in Placeholders.Parse(File.ReadAllText(path), Path.GetFileNameWithoutExtension(path)))
                 if (o is GameObject go) roots.Add(go);
@@ -75,6 +77,11 @@ namespace UnityStandIn
         public static void MouseDown(float x, float y) { mouseEvents.Add(new Event(EventType.MouseDown, new Vector3(x, y, 0f))); }
         public static void MouseDrag(float x, float y) { mouseEvents.Add(new Event(EventType.MouseDrag, new Vector3(x, y, 0f))); }
         public static void MouseUp(float x, float y) { mouseEvents.Add(new Event(EventType.MouseUp, new Vector3(x, y, 0f))); }
+        public static void KeyDown(KeyCode k) { key = k; }
+
+        // The scene loaded last, and the one Application.LoadLevel asks for at the end of the frame.
+        public static string SceneName { get; private set; }
+        internal static string nextScene;
 
         // One frame: Start, Update, Invoke, coroutines, LateUpdate, OnGUI (once per mouse event, then
         // a repaint), then the objects whose Destroy time has come.
@@ -86,6 +93,8 @@ namespace UnityStandIn
             mouseEvents.Clear();
             Input.pressedThisFrame = Array.Exists(events, e => e.type == EventType.MouseDown);
             if (events.Length > 0) Input.position = events[events.Length - 1].position;
+            Input.keyDown = key;
+            key = null;
 
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.onEnabled && !mb.started)
@@ -115,6 +124,13 @@ namespace UnityStandIn
                     destroyQueue.Remove(d);
                     DestroyNow(d.Key);
                 }
+            if (nextScene != null)
+            {
+                foreach (GameObject go in objects.ToArray())
+                    if (!go.asset && (object)go.transform.parent == null) DestroyNow(go);
+                LoadScene(Path.Combine(AssetsPath, "Scenes", nextScene + ".txt"));
+                nextScene = null;
+            }
         }
 
         // Frames until the given game time has passed or Application.Quit was called.
@@ -134,6 +150,7 @@ namespace UnityStandIn
             invokes.Clear();
             destroyQueue.Clear();
             mouseEvents.Clear();
+            key = Input.keyDown = null;
             Resources.loaded.Clear();
             time = 0;
             frame = 0;
@@ -141,6 +158,7 @@ namespace UnityStandIn
             Input.pressedThisFrame = false;
             Event.current = null;
             QuitRequested = false;
+            nextScene = null;
             OpenedUrls.Clear();
             AndroidBridge.Calls.Clear();
             Log.Clear();

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Input, Event, EventType, KeyCode): mouse input fed by
-// the host (Host.MouseDown/MouseDrag/MouseUp) for the next frame.
+// Stand-in for the Unity engine (UnityEngine.Input, Event, EventType, KeyCode): mouse input and key
+// presses fed by the host (Host.MouseDown/MouseDrag/MouseUp, Host.KeyDown) for the next frame.
 using UnityStandIn;
 
 namespace UnityEngine
@@ -8,12 +8,12 @@ namespace UnityEngine
     {
         internal static Vector3 position;
         internal static bool pressedThisFrame;
+        internal static KeyCode? keyDown;
 
         public static Vector3 mousePosition { get { return position; } }
         // A mouse is not a touch screen.
         public static int touchCount { get { return 0; } }
-        // There is no keyboard feed.
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return keyDown == key; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && pressedThisFrame; }
     }
 

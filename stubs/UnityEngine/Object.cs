@@ -91,13 +91,14 @@ namespace UnityEngine
             return copy;
         }
 
-        // Copies every instance field below stopAt (public and private, inherited too), except
-        // [NonSerialized] ones; references into the copied hierarchy are pointed into the copy.
+        // Copies the instance fields below stopAt (inherited too), except [NonSerialized] ones and, as
+        // Unity does, the private fields of scripts; references into the copied hierarchy are pointed
+        // into the copy.
         static void CopyFields(object from, object to, Dictionary<object, object> map, Type stopAt)
         {
             for (Type t = from.GetType(); t != stopAt && t != null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsDefined(typeof(NonSerializedAttribute), false))
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || t.Assembly == typeof(Object).Assembly))
                         f.SetValue(to, CopyValue(f.GetValue(from), map));
         }
 

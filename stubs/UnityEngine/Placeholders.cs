@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's asset loading (namespace UnityStandIn): reads the placeholder text
 // format that stands for prefabs, bundles and scenes.
 //   == assetName [@Type]           starts an asset; @Type makes a plain asset of that type
-//   path | key=value ... | Type ...   one GameObject (settings: tag layer active pos scale size)
+//   path | key=value ... | Type ...   one GameObject (settings: tag layer active pos scale size Type.member)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,6 +19,7 @@ namespace UnityStandIn
         {
             var assets = new List<UnityEngine.Object>();
             var nodes = new Dictionary<string, GameObject>();
+            var settings = new List<Action>();
             string[] lines = text.Split('\n');
             for (int n = 0; n < lines.Length; n++)
             {
@@ -54,8 +55,10 @@ namespace UnityStandIn
                         go.AddComponent(FindType(type, fileName, n));
                 if (fields.Length > 1)
                     foreach (string setting in fields[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
-                        Apply(go, setting);
+                        settings.Add(() => Apply(go, setting));
             }
+            // Once every node is there, so a setting may name a node further down.
+            foreach (Action apply in settings) apply();
             return assets;
         }
 
@@ -78,8 +81,35 @@ namespace UnityStandIn
                     BoxCollider box = go.GetComponent<BoxCollider>();
                     if (box != null) box.size = new Vector3(v[0], v[1], parts.Length > 2 ? v[2] : box.size.z);
                     break;
-                default: throw new FormatException("unknown placeholder setting " + setting);
+                default:
+                    // Type.member=value: a component's serialized field or property (array items split by ';').
+                    int dot = key.IndexOf('.');
+                    if (dot < 0) throw new FormatException("unknown placeholder setting " + setting);
+                    Component c = go.GetComponent(FindType(key.Substring(0, dot), go.name, 0));
+                    FieldInfo f = c.GetType().GetField(key.Substring(dot + 1));
+                    PropertyInfo p = f == null ? c.GetType().GetProperty(key.Substring(dot + 1)) : null;
+                    if (f != null) f.SetValue(c, FieldValue(f.FieldType, value, go));
+                    else p.SetValue(c, FieldValue(p.PropertyType, value, go));
+                    break;
             }
+        }
+
+        // A component is given by its node's path below this node.
+        static object FieldValue(Type t, string value, GameObject go)
+        {
+            if (typeof(Component).IsAssignableFrom(t)) return go.transform.Find(value).GetComponent(t);
+            if (t.IsArray)
+            {
+                string[] items = value.Split(';');
+                Array a = Array.CreateInstance(t.GetElementType(), items.Length);
+                for (int i = 0; i < items.Length; i++) a.SetValue(FieldValue(t.GetElementType(), items[i], go), i);
+                return a;
+            }
+            if (t != typeof(Vector3)) return Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
+            float[] v = new float[3];
+            string[] parts = value.Split(',');
+            for (int i = 0; i < parts.Length && i < 3; i++) float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]);
+            return new Vector3(v[0], v[1], v[2]);
         }
 
         // By simple name in every loaded assembly; the game's and the plug-ins' are loaded first.

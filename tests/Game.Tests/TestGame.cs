@@ -37,10 +37,12 @@ static class TestGame
         return Host.PersistentDataPath;
     }
 
-    // Runs frames until the condition holds, giving background work (downloads, sockets) time.
+    // Runs frames until the condition holds, giving background work (downloads, sockets) time:
+    // it gives up once the seconds have passed both in the game and on the clock.
     public static void RunUntil(Func<bool> done, float seconds = 10f)
     {
-        for (float end = UnityEngine.Time.time + seconds; !done() && UnityEngine.Time.time < end; Thread.Sleep(1))
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (float end = UnityEngine.Time.time + seconds; !done() && (UnityEngine.Time.time < end || clock.Elapsed.TotalSeconds < seconds); Thread.Sleep(1))
             Host.Step();
         Assert.True(done(), "timed out; log:\n" + string.Join("\n", Host.Log));
     }
