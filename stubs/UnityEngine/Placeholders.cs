@@ -72,7 +72,7 @@ namespace UnityStandIn
             switch (key)
             {
                 case "tag": go.tag = value; break;
-                case "layer": go.layer = int.TryParse(value, out int layer) ? layer : LayerMask.NameToLayer(value); break; break;
+                case "layer": go.layer = int.TryParse(value, out int layer) ? layer : LayerMask.NameToLayer(value); break;
                 case "active": go.activeSelfField = value != "0"; break;
                 case "pos": go.transform.localPosition = new Vector3(v[0], v[1], v[2]); break;
                 case "scale": go.transform.localScale = new Vector3(v[0], v[1], v[2]); break;

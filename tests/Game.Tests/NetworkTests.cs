@@ -72,7 +72,7 @@ public class NetworkTests : IDisposable
         net.SendMessage(new byte[] { 9 });
         Assert.Equal(1, Count("Socket Not Connected"));
 
-        Connect(net, "10.9.9.9", 1);
+        Connect(net, "127.0.0.9", 1);
         Assert.True(TestGame.Logged("connectIP:127.0.0.1:" + port));
         Assert.Equal("127.0.0.1", net.GetCurServerIP());
         net.SendMessage(new byte[] { 1, 2 });
@@ -114,7 +114,7 @@ public class NetworkTests : IDisposable
     public void HeartbeatFindsADeadLinkAndReconnects()
     {
         var net = Start("beats = 0 function SendHeart() beats = beats + 1 end");
-        Connect(net, "10.9.9.9", 1);
+        Connect(net, "127.0.0.9", 1);
         net.StartHeartMsg();
         for (int i = 0; i < 60 * 30; i++, net.ReciveHeartMsg())
             Host.Step();
@@ -144,7 +144,7 @@ public class NetworkTests : IDisposable
     public void ReconnectGivesUpAfterFiveTriesAndAFailedConnectShowsTheBox()
     {
         var net = Start("function call_message_box(key, code) print('box', key, code) end");
-        Connect(net, "10.9.9.9", 1);
+        Connect(net, "127.0.0.9", 1);
         net.StartHeartMsg();
         Dispose();
         TestGame.RunUntil(() => TestGame.Logged("box\tnet_work_error\t10053"), 60);
@@ -153,7 +153,7 @@ public class NetworkTests : IDisposable
         Assert.False(net.bReconnecting);
         Assert.False(Game.WaitObj.gameObject.activeSelf);
 
-        net.ConnectSever("10.9.9.9", 1);
+        net.ConnectSever("127.0.0.9", 1);
         TestGame.RunUntil(() => Util.Get<Text>(Game.LocalBox.transform, "Text").text == "Connect Server Fail", 5);
     }
 
@@ -166,7 +166,7 @@ public class NetworkTests : IDisposable
         Assert.Equal((int)GameState.Game_LoadLua, Game.GetGameState());
         Game.LoadingFirst(new System.Collections.Hashtable());
         TestGame.RunUntil(() => Game.GetGameState() == (int)GameState.Game_ConnectSever && Game.GuideRoot != null);
-        Connect(net, "10.9.9.9", port);
+        Connect(net, "127.0.0.9", port);
         Assert.Equal("127.0.0.1", net.GetCurServerIP());
 
         Assert.True(Game.SetCurGameState((int)GameState.Game_StartGame));
@@ -184,14 +184,14 @@ public class NetworkTests : IDisposable
     public void ResetStopsTheHeartbeatAndTheNextConnectStillReceives()
     {
         var net = Start("");
-        Connect(net, "10.9.9.9", 1);
+        Connect(net, "127.0.0.9", 1);
         net.StartHeartMsg();
         net.Reset();
         Assert.Equal("", net.GetCurServerIP());
         Host.RunSeconds(45);
         Assert.False(TestGame.Logged("Heart Msg!"));
 
-        Connect(net, "10.9.9.9", 1);
+        Connect(net, "127.0.0.9", 1);
         net.SendMessage(new byte[] { 1, 2 });
         Assert.Equal(new byte[] { 1, 2 }, Receive(net, 2));
         Assert.False(TestGame.Logged("Exception:"));
