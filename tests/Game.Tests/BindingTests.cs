@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 public class BindingTests
 {
@@ -23,8 +24,6 @@ function cd_done() print('cd done') end";
     static GameObject Root;
     static T C<T>(string path) where T : Component { return Root.transform.Find(path).GetComponent<T>(); }
     static GameObject G(string path) { return Root.transform.Find(path).gameObject; }
-    static LuaInterface.LuaState State { get { return AppFacade.Instance.GetManager<LuaManager>("LuaManager").lua; } }
-    static long Now { get { return AppFacade.Instance.GetManager<GameManager>("GameManager").GetCurServerTime(); } }
     static Sprite Pic() { return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero); }
     static void Click(string path) { Host.RunSeconds(0.5f); C<Button>(path).OnPointerClick(new PointerEventData()); }
 
@@ -35,7 +34,7 @@ function cd_done() print('cd done') end";
         TestGame.Start();
         State.DoString(Lua);
         GameObject pre = null;
-        AppFacade.Instance.GetManager<PanelManager>("PanelManager").CreateOtherObj("panel_bind", p => pre = p);
+        Mgr<PanelManager>("PanelManager").CreateOtherObj("panel_bind", p => pre = p);
         TestGame.RunUntil(() => pre != null);
         Root = pre;
         pre.GetComponent<UIAttrBindParent>().HideGroups = new List<GroupArray> {
@@ -164,7 +163,7 @@ function cd_done() print('cd done') end";
     public void TimedWidgetsCountDownAndCallBackOnce()
     {
         var p = Open();
-        long now = Now;
+        long now = Gm.GetCurServerTime();
         string bar = "type = 3, id = 7, startTm = " + now + ", endTm = " + (now + 10000) + ", freeTime = 0, unionId = 0, canHelp = false,"
             + " helpText = 'help', freeText = 'free', speedupText = 'speed', desc = 'wall', ab = 'bindpic', pic = 'pic_1'";
         Data(p, "{ list = { { cd = { startTm = " + now + ", endTm = " + (now + 3000) + " }, bar = { " + bar + " } }, { bar = { x = 1 } } },"

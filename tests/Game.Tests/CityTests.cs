@@ -1,11 +1,11 @@
 using System.Collections;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Linq;
 using LuaFramework;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 public class CityTests
 {
@@ -30,21 +30,17 @@ builds = { [11] = { pos = 1, id = 11, build_status = 3, build_type = 10, level =
            [12] = { pos = 2, id = 12, build_status = 1, build_type = 7, level = 2, cdtime = 0, bonus = 0, chest = 0 } }
 ";
 
-    static T Mgr<T>(string name) where T : class { return AppFacade.Instance.GetManager<T>(name); }
-    static GameManager Gm { get { return Mgr<GameManager>("GameManager"); } }
-    static int Count(string text) { return Host.Log.Count(l => l.Contains(text)); }
-
     // Starts the game on a device that has started before (its database copied), and builds the
     // city as the Lua side does: guide root, city canvas, build data, city.
-    static CityManager Enter([CallerFilePath] string file = "")
+    static CityManager Enter()
     {
         string dir = TestGame.NewFolder();
-        File.Copy(Path.Combine(Path.GetDirectoryName(file), "../../Assets/StreamingAssets/DataFile.db"), Path.Combine(dir, "DataFile.db"));
+        File.Copy(Path.Combine(Root, "Assets/StreamingAssets/DataFile.db"), Path.Combine(dir, "DataFile.db"));
         TestGame.Start(dir, ("load_first", Lua));
         var city = Mgr<CityManager>("CityManager");
         Gm.LoadingFirst(new Hashtable());
         Gm.SetWorldActive(true, true, true, true);
-        city.SetBuildHash((Hashtable)Mgr<LuaManager>("LuaManager").lua["builds"]);
+        city.SetBuildHash((Hashtable)State["builds"]);
         Gm.preCreateCity();
         TestGame.RunUntil(() => TestGame.Logged("setBuildboard 1") && TestGame.Logged("setBuildboard 2"));
         return city;

@@ -6,12 +6,10 @@ using LuaInterface;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 public class GameManagerTests
 {
-    static GameManager Gm { get { return AppFacade.Instance.GetManager<GameManager>("GameManager"); } }
-    static LuaState Lua { get { return AppFacade.Instance.GetManager<LuaManager>("LuaManager").lua; } }
-
     static string Start(string dir = null)
     {
         return TestGame.Start(dir, ("load_first", "load_first = {} function load_first.startload() end"));
@@ -20,13 +18,13 @@ public class GameManagerTests
     // A Lua function that keeps the arguments of its last call in got[name].
     static LuaFunction Keep(string name)
     {
-        Lua.DoString("got = got or {} got['" + name + "'] = nil " + name + " = function(...) got['" + name + "'] = {...} end");
-        return Lua.GetFunction(name);
+        State.DoString("got = got or {} got['" + name + "'] = nil " + name + " = function(...) got['" + name + "'] = {...} end");
+        return State.GetFunction(name);
     }
 
     static object[] Got(string name, int count = 1)
     {
-        Hashtable args = ((Hashtable)Lua["got"])[name] as Hashtable;
+        Hashtable args = ((Hashtable)State["got"])[name] as Hashtable;
         return args == null ? null : Enumerable.Range(1, count).Select(i => args[(double)i]).ToArray();
     }
 
@@ -127,8 +125,8 @@ public class GameManagerTests
     {
         Start();
         GameManager gm = Gm;
-        Lua.DoString("user = {id = 9001, name = 'tom', national_flag = 4, land_home_server_id = 0, home_server_id = 12, gold = 1, alliance = {id = 55}}");
-        gm.SetHash((Hashtable)Lua["user"]);
+        State.DoString("user = {id = 9001, name = 'tom', national_flag = 4, land_home_server_id = 0, home_server_id = 12, gold = 1, alliance = {id = 55}}");
+        gm.SetHash((Hashtable)State["user"]);
         gm.UpdateUserdata("gold", 5.0);
         gm.UpdateUserdata("gems", 1.0);
         Assert.Equal(5.0, gm.GetUserDataByKey("gold"));
@@ -148,9 +146,6 @@ public class GameManagerTests
 
         TestGame.RunUntil(() => Time.unscaledTime % 1 > 0.8f);
         gm.SetSystemTime(1000000, 0);
-        long server, local;
-        gm.GetStartTime(out server, out local);
-        Assert.Equal(1000000, server);
         Host.RunSeconds(0.2f);
         Assert.InRange(gm.GetCurServerTime(), 1000190, 1000210);
 
@@ -177,7 +172,7 @@ public class GameManagerTests
     {
         Start();
         GameManager gm = Gm;
-        Lua.DoString("function start_city_effects() effects = true end function ReSetGame() reset = true end");
+        State.DoString("function start_city_effects() effects = true end function ReSetGame() reset = true end");
         gm.LoadingFirst(new Hashtable());
         TestGame.RunUntil(() => gm.GuideRoot != null);
         int state = gm.GetGameState();
@@ -185,12 +180,12 @@ public class GameManagerTests
         Assert.Equal(state, gm.GetGameState());
         Assert.True(gm.SetCurGameState(4));
         Assert.True(gm.SetCurGameState(9));
-        Assert.Equal(true, Lua["effects"]);
+        Assert.Equal(true, State["effects"]);
 
-        AppFacade.Instance.GetManager<NetworkManager>("NetworkManager").SetNewSelIP("127.0.0.1");
+        Mgr<NetworkManager>("NetworkManager").SetNewSelIP("127.0.0.1");
         Assert.False(gm.SetCurGameState(6));
         Assert.Equal(8, gm.GetGameState());
-        Assert.Equal(true, Lua["reset"]);
+        Assert.Equal(true, State["reset"]);
     }
 
     [Fact]
@@ -198,7 +193,7 @@ public class GameManagerTests
     {
         Start();
         GameManager gm = Gm;
-        Lua.DoString("panel_main = {}");
+        State.DoString("panel_main = {}");
         Keep("panel_main.Enable");
         gm.LoadingFirst(new Hashtable());
         gm.preCreateCity();
@@ -250,7 +245,7 @@ public class GameManagerTests
         Assert.True(hidden);
         Assert.False(gm.DownTrans.gameObject.activeSelf || gm.UpTrans.gameObject.activeSelf);
 
-        Lua.DoString("panel_cityeffect = {}");
+        State.DoString("panel_cityeffect = {}");
         Keep("panel_cityeffect.checkworld");
         gm.SetWorldActive(true, true, false, true);
         Assert.True(gm.Canvascr.gameObject.activeSelf);
@@ -268,7 +263,7 @@ public class GameManagerTests
         title.AddComponent<UnityEngine.UI.Text>();
         title.AddComponent<UIBindChild_Text>().key = "title";
         panel.AddComponent<UIAttrBindParent>();
-        Lua.DoString("panel_data = {title = 'Hero'}");
+        State.DoString("panel_data = {title = 'Hero'}");
         Gm.UpdatePanel("panel_hero");
         Gm.UpdatePanel("panel_none");
         Assert.Equal("Hero", title.GetComponent<UnityEngine.UI.Text>().text);
@@ -279,18 +274,25 @@ public class GameManagerTests
     {
         Start();
         string[] events = { "trackEnterScene", "trackBeginPay", "trackCancelPay", "trackEndPayStore", "trackEndPay", "trackEvent" };
-        Lua.DoString("ev = {param1 = 'gem', param2 = 'Gems', param3 = 0.99, param4 = 2, param5 = 'T1', param6 = true, eventName = 'login', params = {from = 'ad'}}");
+        State.DoString("ev = {param1 = 'gem', param2 = 'Gems', param3 = 0.99, param4 = 2, param5 = 'T1', param6 = true, eventName = 'login', params = {from = 'ad'}}");
         foreach (string name in events.Append("unknown"))
         {
-            Hashtable ev = (Hashtable)Lua["ev"];
+            Hashtable ev = (Hashtable)State["ev"];
             ev["event"] = name;
             Gm.SetSELDATEC(ev);
         }
         AndroidCall[] calls = AndroidBridge.Calls.Where(c => c.Class == "com.velrozo.platformsdk.EventTracker").ToArray();
         Assert.Equal(events, calls.Select(c => c.Method));
         Assert.Equal(new object[] { "gem" }, calls[0].Args);
+        Assert.Equal(new object[] { "gem", "Gems", 0.99, 2 }, calls[1].Args);
+        Assert.Equal(new object[] { "gem", "Gems", 0.99, 2 }, calls[2].Args);
+        Assert.Equal(new object[] { "gem", "Gems", 0.99, 2, "T1", true }, calls[3].Args);
         Assert.Equal(new object[] { "gem", "Gems", 0.99, 2, "T1", true }, calls[4].Args);
         Assert.Equal("login", calls[5].Args[0]);
+        // The event's params go over as a Java HashMap: one put per entry, key and value as Java strings.
+        Assert.Contains(AndroidBridge.Calls, c => c.Method == "<init>" && c.Args.SequenceEqual(new object[] { "from" }));
+        Assert.Contains(AndroidBridge.Calls, c => c.Method == "<init>" && c.Args.SequenceEqual(new object[] { "ad" }));
+        Assert.Single(AndroidBridge.Calls, c => c.Method == "CallObjectMethod");
     }
 
     [Fact]

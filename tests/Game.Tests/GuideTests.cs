@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 // The novice guide on the GuideRoot bundle, driven as the Lua side's noviceguide module drives it.
 public class GuideTests
@@ -27,21 +28,19 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
     static Slider bar;
     static Transform build;
 
-    static T Mgr<T>(string name) where T : class { return AppFacade.Instance.GetManager<T>(name); }
     static T Find<T>(string path) where T : Component { return Util.Get<T>(GameObject.FindWithTag("GUIRoot"), path); }
     static bool On(string child) { return Find<Transform>(C + child).gameObject.activeSelf; }
     static string Parent(Component c) { return c.transform.parent.name; }
-    static int Count(string text) { return Host.Log.Count(l => l.Contains(text)); }
 
     // Starts the game, loads the guide root as LoadingFirst does and enters the city with one building.
     static NoviceGuideCtr Guide()
     {
         TestGame.Start(null, ("load_first", Lua));
-        var gm = Mgr<GameManager>("GameManager");
+        var gm = Gm;
         gm.LoadingFirst(new Hashtable());
         TestGame.RunUntil(() => gm.GuideRoot != null);
         gm.SetWorldActive(true, true, true, true);
-        Mgr<CityManager>("CityManager").SetBuildHash((Hashtable)Mgr<LuaManager>("LuaManager").lua["builds"]);
+        Mgr<CityManager>("CityManager").SetBuildHash((Hashtable)State["builds"]);
         gm.preCreateCity();
         Host.RunSeconds(1);
         gm.SetCurGameState(9);
@@ -303,7 +302,7 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
     public void CityAttackSetsStates11Then9AndTheGuideGoesOn()
     {
         var guide = Guide();
-        var gm = Mgr<GameManager>("GameManager");
+        var gm = Gm;
         guide.GuideToFighttown(true, "Go", "ren_1", 0, 1);
         Assert.True(guide.bGuideWorld);
         guide.EndGuildTOFightTown();

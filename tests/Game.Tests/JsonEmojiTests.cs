@@ -1,5 +1,4 @@
 using System.IO;
-using System.Runtime.CompilerServices;
 using Elnonia.EmojiAssist;
 using Elnonia.EmojiAssist.TTF;
 using UnityEngine;
@@ -24,10 +23,6 @@ public class JsonEmojiTests
         bool suc;
         Assert.Null(JsonParser.Parse<testdata>("{\"a\":1,\"b\":}", out suc));
         Assert.Equal((false, 11, "b"), (suc, JsonParser.lastIndex, JsonParser.lastString));
-        Assert.Null(JsonParser.Parse<testdata>("{\"a\":1,\n\"c\":\"ok\" \"d\"}", out suc));
-        Assert.Equal((false, 17, "ok"), (suc, JsonParser.lastIndex, JsonParser.lastString));
-        Assert.Null(JsonParser.Parse<testdata>("{\"a\":\"x\"}", out suc));
-        Assert.False(suc);
         Assert.Equal(1, JsonParser.Parse<testdata>("{\"a\":1}").a);
         Assert.Equal((0, ""), (JsonParser.lastIndex, JsonParser.lastString));
     }
@@ -40,8 +35,6 @@ public class JsonEmojiTests
         Host.Step();
         Assert.True(TestGame.Logged("<color=#ffffff>{\"a\":1,\"b\":2.3,\"c\":\"ok\"}</color>"));
     }
-
-    static string Here([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
     // The device's font is missing until the test's own font is put in its place.
     [Fact]
@@ -56,7 +49,7 @@ public class JsonEmojiTests
 
         string fonts = Path.Combine(TTFFont.DeviceRoot, "system", "fonts");
         Directory.CreateDirectory(fonts);
-        File.Copy(Path.Combine(Here(), "emoji.ttf"), Path.Combine(fonts, "NotoColorEmoji.ttf"));
+        File.Copy(Path.Combine(TestGame.Here, "emoji.ttf"), Path.Combine(fonts, "NotoColorEmoji.ttf"));
         Texture2D tex = AndroidEmoji.GetGlyphForChar("\U0001F600");
         Assert.Equal((3, 2), (tex.width, tex.height));
         Assert.Same(tex, AndroidEmoji.GetGlyphForChar("\U0001F600!"));

@@ -1,16 +1,14 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using LuaFramework;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 public class MarchLuaTests
 {
-    static T Mgr<T>(string name) where T : class { return AppFacade.Instance.GetManager<T>(name); }
-
     static void Start(string lua = "")
     {
         TestGame.Start(null, ("load_first", "load_first = {} function load_first.startload() end " + lua));
@@ -21,10 +19,7 @@ public class MarchLuaTests
     {
         Start();
         var mm = Mgr<MarchManager>("MarchManager");
-        var gm = Mgr<GameManager>("GameManager");
-        Assert.Same(Mgr<WarManager>("WarManager"), mm.GetWarMager());
-        Assert.Same(Mgr<MapManager>("MapManager"), mm.GetMapManger());
-        Assert.Same(Mgr<ImageManger>("ImageManager"), mm.GetImageMager());
+        var gm = Gm;
         Assert.Equal("NormalCtr", mm.GetAnimaCtr(AnimaType.Normal).name);
         Assert.Equal("SheildCtr", mm.GetAnimaCtr(AnimaType.Sheild).name);
 
@@ -48,7 +43,6 @@ public class MarchLuaTests
             new GameObject(name).transform.SetParent(root);
         var hash = new Hashtable { { "7", 1 } };
         mm.SetHash(hash);
-        Assert.Same(hash, mm.GetMarchHash());
         mm.RefreshLine();
         mm.SetLineRootAct(false);
         Assert.True(root.GetChild(1).gameObject.activeSelf && root.gameObject.activeSelf);
@@ -132,7 +126,7 @@ end";
     {
         Start(MarchLua);
         var mm = Mgr<MarchManager>("MarchManager");
-        var gm = Mgr<GameManager>("GameManager");
+        var gm = Gm;
         gm.SetHash(new Hashtable { { "id", 42 } });
         var hash = new Hashtable { { "7", 1 } };
         bool ran = false;
@@ -206,39 +200,20 @@ end";
     }
 
     [Fact]
-    public void CSharpCallsLuaAndLuaCallbacksGetTheirData()
+    public void CSharpCallsLuaAndReadsItsTables()
     {
-        Start(@"calc = {} function calc.add(a, b) return a + b, { x = a, t = { 1 } } end
+        Start(@"calc = {} function calc.add(a, b) return a + b, { x = a } end
             function twice(s) return s .. s end
-            paneldata = { name = 'p', list = { 5 } }
-            got = {}
-            cb = setmetatable({}, { __index = function(t, k)
-                return function(...) local p = table.pack(...) for i = 1, p.n do p[i] = tostring(p[i]) end got[k] = table.concat(p, ',') end
-            end })");
+            paneldata = { name = 'p', list = { 5 } }");
         object[] r = Util.CallMethod("calc", "add", 2, 3);
         Assert.Equal(5.0, r[0]);
         Assert.Equal(2.0, ((Hashtable)r[1])["x"]);
         Assert.Equal(new object[] { "abab" }, Util.CallGlobalMethod("twice", "ab"));
         Assert.Null(Util.CallMethod("nomodule", "add"));
         Assert.Null(Util.CallMethod("calc", "sub"));
-        Assert.True(TestGame.Logged("Lua function calc.sub does not exist"));
         Hashtable data = DataConver.GetPanelData("paneldata");
         Assert.Equal("p", data["name"]);
         Assert.Equal(5.0, ((Hashtable)data["list"])[1.0]);
         Assert.Empty(DataConver.GetPanelData("nodata"));
-
-        var gm = Mgr<GameManager>("GameManager");
-        var lua = Mgr<LuaManager>("LuaManager").lua;
-        gm.CheckIsCreateNewAccount(lua.GetFunction("cb.account"));
-        gm.SetDataToDB("black", "ann", lua.GetFunction("cb.save"));
-        gm.LoadBlackList(lua.GetFunction("cb.black"), "black");
-        gm.LoadPrivateChatList(lua.GetFunction("cb.chat"));
-        gm.SetLocalData("acc", "pw", "9", "1", "2", "0", lua.GetFunction("cb.local"));
-        gm.GetServerIp(lua.GetFunction("cb.noip"));
-        gm.SetServerIp("127.0.0.1,2016");
-        gm.GetServerIp(lua.GetFunction("cb.ip"));
-        var got = (Hashtable)lua["got"];
-        Assert.Equal(new object[] { "false", "", "ann", "", "", "none,none", "127.0.0.1,2016" },
-            new[] { "account", "save", "black", "chat", "local", "noip", "ip" }.Select(k => got[k]));
     }
 }

@@ -1,13 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using LuaFramework;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 // NetworkManager against the game-server stand-in (an echo server on 127.0.0.1), started per test.
 public class NetworkTests : IDisposable
@@ -36,18 +36,15 @@ public class NetworkTests : IDisposable
         server.WaitForExit();
     }
 
-    static GameManager Game => AppFacade.Instance.GetManager<GameManager>("GameManager");
-    static int Count(string text) => Host.Log.Count(l => l.Contains(text));
-
     // Starts the game with these Lua functions; the develop address is the stand-in.
     NetworkManager Start(string lua, bool develop = true)
     {
         TestGame.Start();
-        AppFacade.Instance.GetManager<LuaManager>("LuaManager").lua.DoString(lua);
-        Game.bDevelopMode = develop;
-        Game.DevelopIp = "127.0.0.1";
-        Game.DevelopPort = port;
-        return AppFacade.Instance.GetManager<NetworkManager>("NetworkManager");
+        State.DoString(lua);
+        Gm.bDevelopMode = develop;
+        Gm.DevelopIp = "127.0.0.1";
+        Gm.DevelopPort = port;
+        return Mgr<NetworkManager>("NetworkManager");
     }
 
     static void Connect(NetworkManager net, string ip, int port)
@@ -68,7 +65,6 @@ public class NetworkTests : IDisposable
     public void ConnectSendsInOrderAndReceivesForTheLuaSide()
     {
         var net = Start("n = 0 function gs_recv() n = n + 1 end");
-        var lua = AppFacade.Instance.GetManager<LuaManager>("LuaManager").lua;
         net.SendMessage(new byte[] { 9 });
         Assert.Equal(1, Count("Socket Not Connected"));
 
@@ -80,12 +76,12 @@ public class NetworkTests : IDisposable
         Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, Receive(net, 5));
 
         // gs_recv runs every frame while the receive flag is set, until the Lua side clears it.
-        long calls = Convert.ToInt64(lua["n"]);
+        long calls = Convert.ToInt64(State["n"]);
         Host.Step();
-        Assert.Equal(calls + 1, Convert.ToInt64(lua["n"]));
+        Assert.Equal(calls + 1, Convert.ToInt64(State["n"]));
         net.SetReciveFlag(false);
         Host.Step();
-        Assert.Equal(calls + 1, Convert.ToInt64(lua["n"]));
+        Assert.Equal(calls + 1, Convert.ToInt64(State["n"]));
 
         net.Closed();
         net.SendMessage(new byte[] { 6 });
@@ -118,7 +114,7 @@ public class NetworkTests : IDisposable
         net.StartHeartMsg();
         for (int i = 0; i < 60 * 30; i++, net.ReciveHeartMsg())
             Host.Step();
-        long beats = Convert.ToInt64(AppFacade.Instance.GetManager<LuaManager>("LuaManager").lua["beats"]);
+        long beats = Convert.ToInt64(State["beats"]);
         Assert.True(beats >= 6 && beats == Count("Heart Msg!"));
         Assert.False(TestGame.Logged("Check Is No Connect"));
 
@@ -129,7 +125,7 @@ public class NetworkTests : IDisposable
 
         TestGame.RunUntil(() => TestGame.Logged("Check Connect False Reconnect"), 45);
         Assert.True(net.bReconnecting);
-        TestGame.RunUntil(() => Count("connectSuccess") == 2 && !Game.WaitObj.gameObject.activeSelf, 5);
+        TestGame.RunUntil(() => Count("connectSuccess") == 2 && !Gm.WaitObj.gameObject.activeSelf, 5);
 
         net.StartHeartMsg();
         net.StopHeartMsg();
@@ -151,10 +147,10 @@ public class NetworkTests : IDisposable
         Assert.Equal(5, Count("  time</color>"));
         Assert.Equal(1, Count("box\t"));
         Assert.False(net.bReconnecting);
-        Assert.False(Game.WaitObj.gameObject.activeSelf);
+        Assert.False(Gm.WaitObj.gameObject.activeSelf);
 
         net.ConnectSever("127.0.0.9", 1);
-        TestGame.RunUntil(() => Util.Get<Text>(Game.LocalBox.transform, "Text").text == "Connect Server Fail", 5);
+        TestGame.RunUntil(() => Util.Get<Text>(Gm.LocalBox.transform, "Text").text == "Connect Server Fail", 5);
     }
 
     [Fact]
@@ -163,15 +159,15 @@ public class NetworkTests : IDisposable
         var net = Start("function ReSetGame() print('ReSetGame called') end", false);
         Assert.True(net.CompareIP());
         net.SetNewSelIP("127.0.0.1");
-        Assert.Equal((int)GameState.Game_LoadLua, Game.GetGameState());
-        Game.LoadingFirst(new System.Collections.Hashtable());
-        TestGame.RunUntil(() => Game.GetGameState() == (int)GameState.Game_ConnectSever && Game.GuideRoot != null);
+        Assert.Equal((int)GameState.Game_LoadLua, Gm.GetGameState());
+        Gm.LoadingFirst(new System.Collections.Hashtable());
+        TestGame.RunUntil(() => Gm.GetGameState() == (int)GameState.Game_ConnectSever && Gm.GuideRoot != null);
         Connect(net, "127.0.0.9", port);
         Assert.Equal("127.0.0.1", net.GetCurServerIP());
 
-        Assert.True(Game.SetCurGameState((int)GameState.Game_StartGame));
+        Assert.True(Gm.SetCurGameState((int)GameState.Game_StartGame));
         net.SetNewSelIP("127.0.0.2");
-        Assert.Equal((int)GameState.Game_ChangeSever, Game.GetGameState());
+        Assert.Equal((int)GameState.Game_ChangeSever, Gm.GetGameState());
         Assert.True(TestGame.Logged("SelServer 127.0.0.2"));
         Assert.True(TestGame.Logged("ReSetGame called"));
         Assert.False(net.CompareIP());

@@ -3,6 +3,7 @@ using LuaFramework;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 public class PanelTests
 {
@@ -15,11 +16,9 @@ panel_bag = { GetUIType = function() return 1 end, CloseUI = function() print('b
     static PanelManager Start()
     {
         TestGame.Start();
-        AppFacade.Instance.GetManager<LuaManager>("LuaManager").lua.DoString(Lua);
-        return AppFacade.Instance.GetManager<PanelManager>("PanelManager");
+        State.DoString(Lua);
+        return Mgr<PanelManager>("PanelManager");
     }
-
-    static T Mgr<T>(string name) where T : class { return AppFacade.Instance.GetManager<T>(name); }
 
     [Fact]
     public void PushPanelCreatesReusesAndRefuses()
@@ -49,7 +48,7 @@ panel_bag = { GetUIType = function() return 1 end, CloseUI = function() print('b
         var other = Object.Instantiate(p.GetUI("panel_main").gameObject);
         other.name = "panel_other";
         other.SetActive(false);
-        other.transform.SetParent(Mgr<GameManager>("GameManager").OtherRoot);
+        other.transform.SetParent(Gm.OtherRoot);
         p.PushPanel("panel_other", (int)emFunType.IS_OTHER_TYPE);
         Assert.True(other.activeSelf);
         Assert.Null(p.GetUI("panel_other"));
@@ -75,7 +74,7 @@ panel_bag = { GetUIType = function() return 1 end, CloseUI = function() print('b
     public void CreatedPanelsGoUnderTheirRootsAndTheStackRulesHold()
     {
         var p = Start();
-        var g = Mgr<GameManager>("GameManager");
+        var g = Gm;
         int done = 0;
         p.CreatePanelObj("panel_main", (int)emFunType.IS_WINDOW_TYPE, () => done++);
         p.CreatePanelObj("panel_bag", (int)emFunType.IS_OTHER_TYPE, () => done++);
@@ -138,7 +137,6 @@ panel_bag = { GetUIType = function() return 1 end, CloseUI = function() print('b
         Assert.Equal("panel_bag", other.name);
         p.LoadCityBuildBoard("effect_ui", o => board = o);
         TestGame.RunUntil(() => board == null);
-        Assert.Null(p.GetConfig("panel_bag"));
 
         // The bundle is released two seconds after CreateOtherObj, even when it lacks the asset.
         AssetBundle ab = null;

@@ -12,6 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 public class PurchaseTests : IDisposable
 {
@@ -62,24 +63,21 @@ public class PurchaseTests : IDisposable
             function GetGoldByGiftPack() return 60 end
             function sendPorductToServer(json, sku, token, sig, pack, n, to) print('deliver ' .. sku .. ' ' .. pack .. ' ' .. to) end"));
         Gm.SetHash(new Hashtable { { "id", 42L } });
-        return AppFacade.Instance.GetManager<SDKManager>("SDKManager");
+        return Mgr<SDKManager>("SDKManager");
     }
 
-    static GameManager Gm { get { return AppFacade.Instance.GetManager<GameManager>("GameManager"); } }
     static Transform Panel { get { return GameObject.Find("Canvas2/panel_account").transform; } }
     static void Click(string path) { Panel.Find(path).GetComponent<Button>().onClick.Invoke(); }
     static void Type(string path, string text) { Panel.Find(path).GetComponent<InputField>().text = text; }
     static bool Shown(string path) { return Panel.Find(path).gameObject.activeSelf; }
     static string Tip { get { return Panel.Find("PopupTip/Text").GetComponent<Text>().text; } }
     static void Wait(string text) { TestGame.RunUntil(() => TestGame.Logged(text)); }
-    static bool Logged(string text) { return TestGame.Logged(text); }
-    static int Count(string text) { return Host.Log.Count(line => line.Contains(text)); }
     static int Tracked(string method) { return AndroidBridge.Calls.Count(c => c.Method == method); }
 
     static string Db(string key)
     {
         string value = null;
-        AppFacade.Instance.GetManager<DBManager>("DBManager").SetDBCtr(DBCtrlType.Type_Get, key, null, d => value = d.ByteData == null ? null : Encoding.UTF8.GetString(d.ByteData));
+        Mgr<DBManager>("DBManager").SetDBCtr(DBCtrlType.Type_Get, key, null, d => value = d.ByteData == null ? null : Encoding.UTF8.GetString(d.ByteData));
         return value;
     }
 
@@ -240,7 +238,7 @@ public class PurchaseTests : IDisposable
         sdk.LoginOut();
         Assert.Equal("2", Db("ValvoRioPrevLoginType"));
         TestGame.RunUntil(() => Count("startloadgame") == 2);
-        AppFacade.Instance.GetManager<SDKManager>("SDKManager").LoginToServer();
+        Mgr<SDKManager>("SDKManager").LoginToServer();
         Assert.True(Shown("ChooseLoginMode"));
         Assert.Equal(1, Count("ValvoRioLogin"));
     }

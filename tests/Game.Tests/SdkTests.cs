@@ -7,6 +7,7 @@ using LuaFramework;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 public class SdkTests : IDisposable
 {
@@ -34,12 +35,10 @@ public class SdkTests : IDisposable
         SdkCalls.Calls.Clear();
         TestGame.Start();
         Lua("function print_all(...) print(table.concat({...}, ' ')) end");
-        return AppFacade.Instance.GetManager<SDKManager>("SDKManager");
+        return Mgr<SDKManager>("SDKManager");
     }
 
-    static void Lua(string code) { AppFacade.Instance.GetManager<LuaManager>("LuaManager").lua.DoString(code); }
-
-    static GameManager Game { get { return AppFacade.Instance.GetManager<GameManager>("GameManager"); } }
+    static void Lua(string code) { State.DoString(code); }
 
     static bool Java(string method, params object[] args)
     {
@@ -47,8 +46,6 @@ public class SdkTests : IDisposable
     }
 
     static int Sdk(string call) { return SdkCalls.Calls.Count(c => c.StartsWith(call)); }
-
-    static int Logs(string text) { return Host.Log.Count(l => l.Contains(text)); }
 
     class Result : IResult
     {
@@ -147,19 +144,19 @@ public class SdkTests : IDisposable
         Assert.True(Java("PareseURL", "127.0.0.1"));
         sdk.SetIP("10.0.0.7");
         Host.RunSeconds(21);
-        Assert.Equal(1, Logs("setresult"));
-        Assert.Equal(1, Logs("setresult 10.0.0.7"));
+        Assert.Equal(1, Count("setresult"));
+        Assert.Equal(1, Count("setresult 10.0.0.7"));
 
         sdk.ParseURL("127.0.0.1", out ip);
         Host.RunSeconds(19.9f);
-        Assert.Equal(1, Logs("setresult"));
+        Assert.Equal(1, Count("setresult"));
         TestGame.RunUntil(() => TestGame.Logged("setresult 127.0.0.1"), 0.5f);
         sdk.SetIP("10.0.0.8");
-        Assert.Equal(0, Logs("10.0.0.8"));
+        Assert.Equal(0, Count("10.0.0.8"));
 
         sdk.ParseURL("127.0.0.1", out ip);
         sdk.SetIP("error");
-        Assert.Equal(2, Logs("setresult 127.0.0.1"));
+        Assert.Equal(2, Count("setresult 127.0.0.1"));
 
         AndroidBridge.Answers["PareseURL"] = new InvalidOperationException("no Java side");
         Assert.False(sdk.ParseURL("127.0.0.1", out ip));
@@ -174,11 +171,11 @@ public class SdkTests : IDisposable
         sdk.SendMsgToServer();
         sdk.SendMsgToServer();
         Host.RunSeconds(61);
-        Assert.Equal(2, Logs("is null~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~ in invoke"));
+        Assert.Equal(2, Count("is null~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~ in invoke"));
 
         AndroidBridge.Answers["getGCMRegistrationToken"] = "tok";
         Host.RunSeconds(60);
-        Assert.Equal(1, Logs("Get ServerURL Fail!!!!!!!!!!!!!!!! in invoke"));
+        Assert.Equal(1, Count("Get ServerURL Fail!!!!!!!!!!!!!!!! in invoke"));
         Assert.False(sdk.IsInvoking("SendGCM"));
         sdk.SendMsgToServer();
         Assert.False(sdk.IsInvoking("SendGCM"));
@@ -193,7 +190,7 @@ public class SdkTests : IDisposable
     public void AnalyticsGoOutOnlyWithTheSdkAndMissionsOncePerSession()
     {
         SDKManager sdk = Start(false);
-        Game.SetHash(new Hashtable { { "id", 12345.0 }, { "name", "ann" } });
+        Gm.SetHash(new Hashtable { { "id", 12345.0 }, { "name", "ann" } });
         sdk.SetLV(3);
         sdk.BuyItem("gem", 2, 5);
         sdk.UseItem("gem", 1);
@@ -207,7 +204,7 @@ public class SdkTests : IDisposable
         sdk.SetLV(3);
         Assert.True(Java("setLevel", 3));
         Assert.Equal(0, Sdk("TDGAAccount.SetLevel"));
-        Game.SetHash(new Hashtable { { "id", 12345.0 }, { "name", "ann" } });
+        Gm.SetHash(new Hashtable { { "id", 12345.0 }, { "name", "ann" } });
         sdk.SetLV(4);
         foreach (string call in new[] { "TDGAAccount.SetAccount(12345)", "BuglyAgent.SetUserId(12345)", "TDGAAccount.SetAccountName(12345, ann)", "TDGAAccount.SetGameServer(12345", "TDGAAccount.SetLevel(12345, 4)" })
             Assert.Equal(1, Sdk(call));
@@ -230,25 +227,6 @@ public class SdkTests : IDisposable
     }
 
     [Fact]
-    public void SetSeldatecReachesTheTrackerForEachEvent()
-    {
-        Start(false);
-        Game.SetSELDATEC(new Hashtable { { "event", "trackEnterScene" }, { "param1", "city" } });
-        Assert.True(Java("trackEnterScene", "city"));
-        foreach (string name in new[] { "trackBeginPay", "trackCancelPay", "trackEndPayStore", "trackEndPay" })
-        {
-            Game.SetSELDATEC(new Hashtable { { "event", name }, { "param1", "p1" }, { "param2", "gem" }, { "param3", 2.0 }, { "param4", 1.0 }, { "param5", "t1" }, { "param6", true } });
-            Assert.True(name.StartsWith("trackEnd") ? Java(name, "p1", "gem", 2.0, 1, "t1", true) : Java(name, "p1", "gem", 2.0, 1));
-        }
-
-        Game.SetSELDATEC(new Hashtable { { "event", "trackEvent" }, { "eventName", "guide" }, { "params", new Hashtable { { "step", 3.0 } } } });
-        AndroidCall track = AndroidBridge.Calls.Last();
-        Assert.Equal(new object[] { "guide" }, track.Args.Take(1));
-        Assert.True(Java("<init>", "step") && Java("<init>", "3"));
-        Assert.Single(AndroidBridge.Calls, c => c.Method == "CallObjectMethod");
-    }
-
-    [Fact]
     public void SupportAndFacebookAnswerEachResult()
     {
         SDKManager sdk = Start(false);
@@ -257,7 +235,7 @@ public class SdkTests : IDisposable
         Assert.Equal(0, Sdk("HelpshiftSdk"));
 
         sdk = Start(true);
-        Game.SetHash(new Hashtable { { "id", 12345.0 }, { "name", "ann" } });
+        Gm.SetHash(new Hashtable { { "id", 12345.0 }, { "name", "ann" } });
         sdk.showFAQs();
         sdk.AutoShowFAQs();
         Assert.Equal(1, Sdk("HelpshiftSdk.setNameAndEmail(12345, ann)"));
@@ -273,7 +251,7 @@ public class SdkTests : IDisposable
         handle.Invoke(sdk, new object[] { new Result { RawResult = "" } });
         handle.Invoke(sdk, new object[] { null });
         foreach (string text in new[] { "facebook Error Response:denied", "facebook Success Response {\"id\":1}", "facebook Empty Response", "facebook is Null Response" })
-            Assert.Equal(1, Logs(text));
+            Assert.Equal(1, Count(text));
     }
 
     [Fact]
@@ -303,12 +281,12 @@ public class SdkTests : IDisposable
         Assert.True(TestGame.Logged("urls asked"));
         sdk.CreateNewAccount(7, "ann", 1, 0);
         sdk.LoginSucces();
-        Assert.Equal(2, Logs("Java Activity is null"));
+        Assert.Equal(2, Count("Java Activity is null"));
 
         sdk.StartMission("m1");
         sdk.ReStartGame();
         TestGame.RunUntil(() => Sdk("BuglyAgent.InitWithAppId") == 2);
-        sdk = AppFacade.Instance.GetManager<SDKManager>("SDKManager");
+        sdk = Mgr<SDKManager>("SDKManager");
         sdk.StartMission("m1");
         Assert.Equal(2, Sdk("TDGAMission.OnBegin(m1)"));
 

@@ -1,5 +1,4 @@
 using System.IO;
-using UnityStandIn;
 using Xunit;
 
 public class StartTests

@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using LuaFramework;
+using LuaInterface;
 using UnityStandIn;
 using Xunit;
 
@@ -11,10 +13,11 @@ using Xunit;
 // Starts the game as the player does: a fresh host, the game's scene, the frame loop.
 static class TestGame
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
+    static string Source([CallerFilePath] string file = "") { return file; }
+
+    // The tests' own source folder, and the project's root two folders above it.
+    public static readonly string Here = Path.GetDirectoryName(Source());
+    public static readonly string Root = Path.GetFullPath(Path.Combine(Here, "..", ".."));
 
     public static string NewFolder()
     {
@@ -27,7 +30,7 @@ static class TestGame
     public static string Start(string persistent = null, params (string name, string code)[] lua)
     {
         Host.Reset();
-        Host.AssetsPath = Path.Combine(Root(), "Assets");
+        Host.AssetsPath = Path.Combine(Root, "Assets");
         Host.PersistentDataPath = persistent ?? NewFolder();
         AppConst.LuaPath = NewFolder();
         foreach (var file in lua)
@@ -51,4 +54,14 @@ static class TestGame
     {
         return Host.Log.Any(line => line.Contains(text));
     }
+
+    public static int Count(string text)
+    {
+        return Host.Log.Count(line => line.Contains(text));
+    }
+
+    // The managers of the running game.
+    public static T Mgr<T>(string name) where T : class { return AppFacade.Instance.GetManager<T>(name); }
+    public static GameManager Gm { get { return Mgr<GameManager>("GameManager"); } }
+    public static LuaState State { get { return Mgr<LuaManager>("LuaManager").lua; } }
 }

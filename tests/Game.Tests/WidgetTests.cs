@@ -8,6 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static TestGame;
 
 // The common widgets on the panel_widgets bundle. Pointer events come as Unity's event system
 // hands them to the object under the finger.
@@ -21,16 +22,14 @@ function chat_uilist.SetUIActiveByName(n, b) print('row ' .. n .. ' ' .. tostrin
 function list_bottom() print('list end') end";
 
     static GameObject panel;
-    static T Mgr<T>(string name) where T : class { return AppFacade.Instance.GetManager<T>(name); }
     static T W<T>(string path) where T : Component { return Util.Get<T>(panel, path); }
-    static int Count(string text) { return Host.Log.Count(l => l.Contains(text)); }
     static string LastLog() { return Mgr<LogManager>("LogManager").DataList.Last(); }
 
     // Starts the game and opens the panel as the Lua side does.
     static void Open()
     {
         TestGame.Start();
-        Mgr<LuaManager>("LuaManager").lua.DoString(Lua);
+        State.DoString(Lua);
         var p = Mgr<PanelManager>("PanelManager");
         p.PushPanel("panel_widgets", 0);
         TestGame.RunUntil(() => p.GetUI("panel_widgets") != null);
@@ -153,7 +152,7 @@ function list_bottom() print('list end') end";
         btn.onClick.AddListener(() => clicks++);
 
         scroll.SetList(list);
-        scroll.SetLuaFun(Mgr<LuaManager>("LuaManager").lua.GetFunction("list_bottom"));
+        scroll.SetLuaFun(State.GetFunction("list_bottom"));
         scroll.SetChildList(members, 10);
         Assert.Equal("11000", shown());
         Tap(btn);
