@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build Game.sln -v q -nologo >/dev/null
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "${GAME_PORT:-2016}" & game=$!
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll 2016 & game=$!
 dotnet stubs/AccountServer/bin/Debug/net10.0/AccountServer.dll "${ACCOUNT_PORT:-8081}" & account=$!
 trap 'kill $game $account 2>/dev/null' EXIT
 dotnet stubs/Player/bin/Debug/net10.0/Player.dll --scene Assets/Scenes/Main.txt "$@"

@@ -2,9 +2,9 @@ using UnityEngine;
 using LuaFramework;
 
 /// <summary>
-/// The game's start, on the scene object that holds the world map (GameRoot). Puts the managers
-/// on this object, registers them and the world map's managers with AppFacade, and starts the
-/// game once every object of the scene is awake.
+/// The game's start, on the scene object that holds the world map (GameRoot) and the GameManager
+/// with its saved settings. Puts the other managers on this object, registers them and the world
+/// map's managers with AppFacade, and starts the game once every object of the scene is awake.
 /// </summary>
 public class Main : MonoBehaviour
 {
@@ -15,7 +15,7 @@ public class Main : MonoBehaviour
         facade.AddManager("MapManager", transform.FindChild("GameRoot/WorldMap/MapCenter/Map/island").GetComponent<MapManager>());
         facade.AddManager("ImageManager", gameObject.AddComponent<ImageManger>());
         facade.AddManager("MarchManager", gameObject.AddComponent<MarchManager>());
-        facade.AddManager("GameManager", gameObject.AddComponent<GameManager>());
+        facade.AddManager("GameManager", GetComponent<GameManager>());
         facade.AddManager("LogManager", gameObject.AddComponent<LogManager>());
         facade.AddManager("DBManager", gameObject.AddComponent<DBManager>());
         facade.AddManager("UpdateManager", gameObject.AddComponent<UpdateManager>());
