@@ -58,16 +58,12 @@ public class ScrollViewCityMap : ScrollRect
     {
         bMoving = false;
         bCheckOut = true;
-        // Before the city is first shown the view has not woken, and there is nothing to place.
-        if (content != null)
-            Place(content.localPosition, 1);
+        Place(content.localPosition, 1);
     }
 
     protected override void LateUpdate()
     {
         base.LateUpdate();
-        if (content == null)
-            return;
         if (!bMoving)
         {
             Place(content.localPosition, content.localScale.x);
