@@ -212,6 +212,7 @@ public class NoviceGuideCtr : MonoBehaviour
 
 	public void SetCoverObjAct(bool bValue)
 	{
+		Init();
 		CoverObj.SetActive(bValue);
 	}
 	/// <summary>
@@ -581,7 +582,7 @@ public class NoviceGuideCtr : MonoBehaviour
 
 	public void SetAutoShowUI(string strInfo, string strIcon, string strTalker, float fpos, bool bWorld, float fDealy, Transform Trans)
 	{
-		// Uses CoverObj directly without calling Init, so Init must have run earlier.
+		Init();
 		CoverObj.SetActive(true);
 
 		//设置高亮
@@ -768,6 +769,7 @@ public class NoviceGuideCtr : MonoBehaviour
 	/// <param name="nType">标识显示</param>
 	public void ShowConverObjByType(int nType)
 	{
+		Init();
 		CoverObj.SetActive(true);
 		MsgObj.SetActive(false);
 		FingerObj.gameObject.SetActive(false);
@@ -890,6 +892,7 @@ public class NoviceGuideCtr : MonoBehaviour
 	/// <summary>隐藏msg，开始引导</summary>
 	public void HideMsg()
 	{
+		Init();
 		StartCoroutine(NextGuide());
 		MsgObj.SetActive(false);
 		FingerObj.gameObject.SetActive(false);

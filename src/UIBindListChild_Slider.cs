@@ -37,15 +37,15 @@ public class UIBindListChild_Slider : UIBindChildBase {
         string strName = Convert.ToString(ht["name"]);
         int imax = Convert.ToInt32(ht["max"]);
         int id = Convert.ToInt32(ht["id"]);
-        // The "init_val" key fills the current value and "cur_val" fills the initial one; InitData
-        // receives them in that order.
+        // "cur_val" is the value shown and "init_val" the lowest one; InitData receives them in
+        // that order.
         int iCurVal = 0;
-        if (ht.ContainsKey("init_val")) {
-            iCurVal = Convert.ToInt32(ht["init_val"]);
+        if (ht.ContainsKey("cur_val")) {
+            iCurVal = Convert.ToInt32(ht["cur_val"]);
         }
         int iInitValue = 0;
-        if (ht.ContainsKey("cur_val")) {
-            iInitValue = Convert.ToInt32(ht["cur_val"]);
+        if (ht.ContainsKey("init_val")) {
+            iInitValue = Convert.ToInt32(ht["init_val"]);
         }
         bool bShowOnly = false;
         if (ht.ContainsKey("show_only")) {

@@ -35,6 +35,7 @@ public class UIUnlockanima : MonoBehaviour
     }
     Transform OldParent;
     int nDepth;
+    int nRunning;
     public void setunlockeffect(GameObject destobj)
     {
         if (EffectPre == null) 
@@ -53,6 +54,7 @@ public class UIUnlockanima : MonoBehaviour
             dm.OldParent = destobj.transform.parent;
             dm.DestObj = destobj;
             ImageCover.SetActive(true);
+            nRunning++;
             destobj.transform.SetParent(ImageCover.transform);
             effectobj.transform.SetParent(ImageCover.transform);
             TimeMager.Add(2.5f, (object p) =>
@@ -60,8 +62,9 @@ public class UIUnlockanima : MonoBehaviour
                 LockData dm1 = (LockData)p;
                 dm1.DestObj.transform.SetParent(dm1.OldParent);
                 dm1.DestObj.transform.SetSiblingIndex(dm1.nDepth);
-                // The cover is hidden when any one unlock ends, even if another is still running.
-                ImageCover.SetActive(false);
+                // The cover is hidden when the last running unlock ends.
+                if (--nRunning == 0)
+                    ImageCover.SetActive(false);
             },dm);
         }
         effectobj.transform.position = destobj.transform.position;

@@ -229,10 +229,8 @@ namespace LuaFramework
         {
 
             gamemager.nMusicVolume = 100;
-            maproot.gameObject.SetActive(true);
-            // maproot is used before Init, so this needs a prior Init call, for example from
-            // preCreateMap or ExitCity.
             Init();
+            maproot.gameObject.SetActive(true);
             // The first entry builds the map; later entries by a returning player only refresh
             // buildings and restart music and sounds.
             if (!bCreateCity)
@@ -361,10 +359,9 @@ namespace LuaFramework
                 // InvokeRepeating timer.
                 fTimeDelay = nSoundDelay * UnityEngine.Random.Range(1.0f, 4.0f);
                 // Random.Range with int arguments excludes the upper bound, so this yields
-                // 0..nSoundCount; 0 is folded onto 1, making clip 1 twice as likely as the others.
+                // 1..nSoundCount, each clip as likely as the others.
                 // With nSoundCount = 7 the result is always in 1..7.
-                int nIndex = UnityEngine.Random.Range(0, nSoundCount + 1);
-                nIndex = nIndex == 0 ? 1 : nIndex;
+                int nIndex = UnityEngine.Random.Range(1, nSoundCount + 1);
                 // Only matters if nSoundCount is lowered at runtime between draws; keeps the index
                 // within 1..nSoundCount.
                 nIndex = nIndex > nSoundCount ? nSoundCount : nIndex;

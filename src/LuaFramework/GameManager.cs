@@ -1726,7 +1726,7 @@ namespace LuaFramework
         #region 游戏时间处理
         public long GetCurTime()
         {
-            return (long)Time.unscaledTime * 1000;
+            return (long)(Time.unscaledTime * 1000);
         }
 
         public void SetSystemTime(long time1, long time2)

@@ -322,11 +322,11 @@ namespace LuaFramework
             if (strSever != strSelIp)
             {
                 Util.Log("SelServer " + strSelIp, true, false, "<color=#ff0000>");
-                gamemager.SetServerIp(strSelIp);
+                gamemager.SetServerIp(strSelIp + "," + nPort);
                 gamemager.ResetGame();
                 Util.CallGlobalMethod("ReSetGame");
                 gamemager.SetCurGameState(8);
-                gamemager.SetServerIp(strSelIp);
+                gamemager.SetServerIp(strSelIp + "," + nPort);
                 return false;
             }
             return true;
@@ -365,7 +365,7 @@ namespace LuaFramework
             if (strSelIp != string.Empty && strSelIp != strIP)
             {
                 strIP = strSelIp;
-                gamemager.SetServerIp(strSelIp);
+                gamemager.SetServerIp(strSelIp + "," + Port);
             }
             Logmager.AddDataToList("boot", "connectgameserver", "boot");
             if (gamemager.bDevelopMode && gamemager.DevelopIp != null && gamemager.DevelopIp != string.Empty)

@@ -125,7 +125,7 @@ function cd_done() print('cd done') end";
         Data(p, "{ list = { } }");
         Assert.False(G("list/row").activeSelf || TestGame.Logged("at UIBindListChild_Text.Delete"));
         Data(p, "{ on = true, tip = true, state = 'shut', list = { { title = 'r1', on = true, tip = false, state = 'open',"
-            + " num = { name = 'n1', max = 10, id = 1, init_val = 4, cur_val = 2, btn_change = 1 },"
+            + " num = { name = 'n1', max = 10, id = 1, cur_val = 4, init_val = 2, btn_change = 1 },"
             + " act = { state = 'buy', text = 'Buy', param1 = 1, param2 = 2, param3 = 3, param4 = 4, param5 = 5, param6 = 6, param7 = 7, param8 = 8 } },"
             + " { title = 'r2', act = { state = 'use' } }, { title = 'r3' } } }");
         Assert.True(C<Toggle>("on").isOn && G("tip").activeSelf);
@@ -139,7 +139,7 @@ function cd_done() print('cd done') end";
         Assert.True(G("list/row/state/open").activeSelf);
         Assert.False(G("list/row/state/shut").activeSelf);
 
-        // The number picker: shown value init_val, lowest cur_val (as the row hands them on), buttons by btn_change.
+        // The number picker: shown value cur_val, lowest init_val, buttons by btn_change.
         Assert.Equal("4", C<InputField>("list/row/n1/InputField").text);
         for (int i = 0; i < 3; i++)
             Click("list/row/n1/Sub");

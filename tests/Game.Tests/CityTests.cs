@@ -234,9 +234,12 @@ builds = { [11] = { pos = 1, id = 11, build_status = 3, build_type = 10, level =
         var city = Enter();
         Gm.CreateCity();
         city.SetSoundCount(3, 0);
-        Host.RunSeconds(210);
-        var picked = Host.Log.Where(l => l.StartsWith("scenesound ")).Select(l => l.Substring(11)).Distinct().OrderBy(s => s);
-        Assert.Equal(new[] { "1", "2", "3" }, picked);
+        Host.FrameStep = 1;
+        Host.RunSeconds(3000);
+        Host.FrameStep = 1f / 30;
+        var picked = Host.Log.Where(l => l.StartsWith("scenesound ")).GroupBy(l => l.Substring(11)).OrderBy(g => g.Key);
+        Assert.Equal(new[] { "1", "2", "3" }, picked.Select(g => g.Key));
+        Assert.All(picked, g => Assert.InRange(g.Count(), 150, 250));
         city.SetMusicCount(5);
         Assert.Equal(1, city.GetBackMusic());
     }

@@ -145,6 +145,7 @@ public class GameManagerTests
         Assert.False(gm.IsAllianceMember(0));
 
         TestGame.RunUntil(() => Time.unscaledTime % 1 > 0.8f);
+        Assert.InRange(gm.GetCurTime(), Time.unscaledTime * 1000 - 1, Time.unscaledTime * 1000 + 1);
         gm.SetSystemTime(1000000, 0);
         Host.RunSeconds(0.2f);
         Assert.InRange(gm.GetCurServerTime(), 1000190, 1000210);
@@ -186,6 +187,8 @@ public class GameManagerTests
         Assert.False(gm.SetCurGameState(6));
         Assert.Equal(8, gm.GetGameState());
         Assert.Equal(true, State["reset"]);
+        gm.GetServerIp(Keep("ip"));
+        Assert.Equal("127.0.0.1", Got("ip")[0]);
     }
 
     [Fact]
@@ -196,8 +199,6 @@ public class GameManagerTests
         State.DoString("panel_main = {}");
         Keep("panel_main.Enable");
         gm.LoadingFirst(new Hashtable());
-        gm.preCreateCity();
-        Host.RunSeconds(1);
         gm.CreateCity();
         Assert.True(gm.DownTrans.gameObject.activeSelf);
         Host.RunSeconds(1);

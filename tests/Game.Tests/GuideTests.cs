@@ -218,12 +218,6 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
     public void CoverTypesProcessBarAutoShowAndBuildGuide()
     {
         var guide = Guide();
-        guide.AddToProcessBar(bar.gameObject, 80, 20, "", 0);
-        Assert.Equal("GuideCover", Parent(bar));
-        Assert.Equal(new Vector2(80, 20), Find<RectTransform>(C + "/kuang").sizeDelta);
-        guide.RemoveProcessBar();
-        Assert.Equal("loading", Parent(bar));
-
         Image image = Find<Image>(C);
         Button click = Find<Button>(C);
         var box = Find<BoxCollider>(C);
@@ -232,6 +226,11 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
         Assert.Equal(0.004f, image.color.a);
         guide.ShowConverObjByType(4);
         Assert.False(image.enabled || box.enabled || click.enabled);
+        guide.AddToProcessBar(bar.gameObject, 80, 20, "", 0);
+        Assert.Equal("GuideCover", Parent(bar));
+        Assert.Equal(new Vector2(80, 20), Find<RectTransform>(C + "/kuang").sizeDelta);
+        guide.RemoveProcessBar();
+        Assert.Equal("loading", Parent(bar));
 
         // The auto shown step frames its target, types its text and then asks Lua for the next step.
         guide.SetAutoShowUI("Look", "ren_1", "", 0, false, 0.5f, bar.transform);

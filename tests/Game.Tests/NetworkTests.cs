@@ -156,7 +156,7 @@ public class NetworkTests : IDisposable
     [Fact]
     public void ASelectedServerWinsAndAnotherOneRestartsTheConnect()
     {
-        var net = Start("function ReSetGame() print('ReSetGame called') end", false);
+        var net = Start("function ReSetGame() print('ReSetGame called') end function ip(a, b) got = a .. ',' .. b end", false);
         Assert.True(net.CompareIP());
         net.SetNewSelIP("127.0.0.1");
         Assert.Equal((int)GameState.Game_LoadLua, Gm.GetGameState());
@@ -171,6 +171,8 @@ public class NetworkTests : IDisposable
         Assert.True(TestGame.Logged("SelServer 127.0.0.2"));
         Assert.True(TestGame.Logged("ReSetGame called"));
         Assert.False(net.CompareIP());
+        Gm.GetServerIp(State.GetFunction("ip"));
+        Assert.Equal("127.0.0.2," + port, State["got"]);
 
         Assert.Contains(net.ParseUrlToIp("localhost"), new[] { "127.0.0.1", "::1" });
         Assert.Null(net.ParseUrlToIp(new string('x', 300)));
