@@ -66,10 +66,10 @@ effect_levelup' AS BLOB));
 INSERT INTO data VALUES ('bindpic', CAST('== pic_1 @Sprite
 == default @Sprite' AS BLOB));
 INSERT INTO data VALUES ('panel_bind', CAST('== panel_bind
-panel_bind | | RectTransform UIAttrBindParent
+panel_bind | UIAttrBindParent.HideGroups.0.group_flag=a UIAttrBindParent.HideGroups.0.group_obj=ga UIAttrBindParent.HideGroups.0.call_back=on_a UIAttrBindParent.HideGroups.0.panel= UIAttrBindParent.HideGroups.1.group_flag=b UIAttrBindParent.HideGroups.1.group_obj=gb UIAttrBindParent.HideGroups.1.call_back=on_b | RectTransform UIAttrBindParent
 panel_bind/title | active=0 UIBindChild_Text.key=title | Text UIBindChild_Text
 panel_bind/name | UIBindChild_Text.key=title | Text UIBindChild_Text
-panel_bind/icon | UIBindChild_Image.key=icon | Image UIBindChild_Image
+panel_bind/icon | UIBindChild_Image.key=icon UIBindChild_Image.subImages=sub | Image UIBindChild_Image
 panel_bind/icon/sub | | Image
 panel_bind/hero | UIBindChild_Image2.key=hero | Image UIBindChild_Image2
 panel_bind/web3 | UIBindChild_Image3.key=web3 | Image UIBindChild_Image3
@@ -95,11 +95,11 @@ panel_bind/bar/speedup
 panel_bind/bar/speedup/Text | | Text
 panel_bind/ga | active=0
 panel_bind/gb
-panel_bind/tab1 | UIAutoBind_Button.group_name=tabs UIAutoBind_Button.group_num=1 UIAutoBind_Button.call_back=on_tab UIAutoBind_Button.param1=1 | Image Button UIAutoBind_Button
+panel_bind/tab1 | UIAutoBind_Button.group_name=tabs UIAutoBind_Button.group_num=1 UIAutoBind_Button.call_back=on_tab UIAutoBind_Button.param1=1 UIAutoBind_Button.selected_image=sel | Image Button UIAutoBind_Button
 panel_bind/tab1/sel | active=0 | Image
-panel_bind/tab2 | UIAutoBind_Button.group_name=tabs UIAutoBind_Button.group_num=2 UIAutoBind_Button.call_back=on_tab UIAutoBind_Button.param1=2 | Image Button UIAutoBind_Button
+panel_bind/tab2 | UIAutoBind_Button.group_name=tabs UIAutoBind_Button.group_num=2 UIAutoBind_Button.call_back=on_tab UIAutoBind_Button.param1=2 UIAutoBind_Button.selected_image=sel | Image Button UIAutoBind_Button
 panel_bind/tab2/sel | active=0 | Image
-panel_bind/shop | UIAutoBind_Button.lock_name=shop UIAutoBind_Button.call_back=on_shop UIAutoBind_Button.lockfun=on_locked UIAutoBind_Button.strSoundKey=shop_sound | Image UINormalButton UIAutoBind_Button
+panel_bind/shop | UIAutoBind_Button.lock_name=shop UIAutoBind_Button.call_back=on_shop UIAutoBind_Button.lockfun=on_locked UIAutoBind_Button.strSoundKey=shop_sound UIAutoBind_Button.lock_show=lock UIAutoBind_Button.TargetImge=pic UIAutoBind_Button.LockPic=shop_lock UIAutoBind_Button.NormalPic=shop_open UIAutoBind_Button.vLockSize=10,10 | Image UINormalButton UIAutoBind_Button
 panel_bind/shop/lock | active=0
 panel_bind/shop/pic | | RectTransform Image
 panel_bind/list | UIBindChild_List.key=list | UIBindChild_List
@@ -127,10 +127,10 @@ panel_bind/list/row/num/Slider | | Slider
 panel_bind/list/row/num/InputField | | InputField
 panel_bind/list/row/num/Add | | Button
 panel_bind/list/row/num/Sub | | Button
-panel_bind/list/row/cd | UIBindListChild_ImgTmProg.key=cd UIBindListChild_ImgTmProg.call_back=cd_done | UIBindListChild_ImgTmProg
+panel_bind/list/row/cd | UIBindListChild_ImgTmProg.key=cd UIBindListChild_ImgTmProg.call_back=cd_done UIBindListChild_ImgTmProg.img=fill UIBindListChild_ImgTmProg.time=time | UIBindListChild_ImgTmProg
 panel_bind/list/row/cd/fill | | Image
 panel_bind/list/row/cd/time | | Text
-panel_bind/list/row/act | UIBindListChild_Multiple_Button.key=act | UIBindListChild_Multiple_Button
+panel_bind/list/row/act | UIBindListChild_Multiple_Button.key=act UIBindListChild_Multiple_Button.button_groups.0.group_flag=buy UIBindListChild_Multiple_Button.button_groups.0.btn1=buy UIBindListChild_Multiple_Button.button_groups.0.call_back=on_buy UIBindListChild_Multiple_Button.button_groups.0.panel=../../.. UIBindListChild_Multiple_Button.button_groups.0.group_obj=buy UIBindListChild_Multiple_Button.button_groups.0.UIText=buy/Text UIBindListChild_Multiple_Button.button_groups.1.group_flag=use UIBindListChild_Multiple_Button.button_groups.1.btn1=use UIBindListChild_Multiple_Button.button_groups.1.call_back=on_use UIBindListChild_Multiple_Button.button_groups.1.group_obj=use | UIBindListChild_Multiple_Button
 panel_bind/list/row/act/buy | | UINormalButton
 panel_bind/list/row/act/buy/Text | | Text
 panel_bind/list/row/act/use | | UINormalButton' AS BLOB));

@@ -3,6 +3,7 @@
 //   == assetName [@Type]           starts an asset; @Type makes a plain asset of that type
 //   path | key=value ... | Type ...   one GameObject (settings: tag layer active pos scale size Type.member)
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -82,34 +83,71 @@ namespace UnityStandIn
                     if (box != null) box.size = new Vector3(v[0], v[1], parts.Length > 2 ? v[2] : box.size.z);
                     break;
                 default:
-                    // Type.member=value: a component's serialized field or property (array items split by ';').
+                    // Type.member=value: a component's serialized field or property (array and list items
+                    // split by ';'); Type.list.N.member=value: a member of a list's item N.
                     int dot = key.IndexOf('.');
                     if (dot < 0) throw new FormatException("unknown placeholder setting " + setting);
-                    Component c = go.GetComponent(FindType(key.Substring(0, dot), go.name, 0));
-                    FieldInfo f = c.GetType().GetField(key.Substring(dot + 1));
-                    PropertyInfo p = f == null ? c.GetType().GetProperty(key.Substring(dot + 1)) : null;
-                    if (f != null) f.SetValue(c, FieldValue(f.FieldType, value, go));
-                    else p.SetValue(c, FieldValue(p.PropertyType, value, go));
+                    object target = go.GetComponent(FindType(key.Substring(0, dot), go.name, 0));
+                    string[] names = key.Substring(dot + 1).Split('.');
+                    for (int i = 0; i < names.Length - 1; i++) target = Member(target, names[i], null, go);
+                    Member(target, names[names.Length - 1], value, go);
                     break;
             }
         }
 
-        // A component is given by its node's path below this node.
+        // Without a value, gets the member (made when it is missing); with one, sets it.
+        static object Member(object target, string name, string value, GameObject go)
+        {
+            if (target is IList list)
+            {
+                int i = int.Parse(name);
+                while (list.Count <= i) list.Add(Activator.CreateInstance(list.GetType().GetGenericArguments()[0]));
+                return list[i];
+            }
+            FieldInfo f = target.GetType().GetField(name);
+            PropertyInfo p = f == null ? target.GetType().GetProperty(name) : null;
+            Type t = f != null ? f.FieldType : p.PropertyType;
+            object v = value != null ? FieldValue(t, value, go) : (f != null ? f.GetValue(target) : p.GetValue(target)) ?? Activator.CreateInstance(t);
+            if (f != null) f.SetValue(target, v);
+            else p.SetValue(target, v);
+            return v;
+        }
+
+        // A GameObject or component is given by its node's path from this node (empty: this node, "..":
+        // the parent); another asset, such as a Sprite, by the name of a blank one made for it.
         static object FieldValue(Type t, string value, GameObject go)
         {
-            if (typeof(Component).IsAssignableFrom(t)) return go.transform.Find(value).GetComponent(t);
-            if (t.IsArray)
+            if (t == typeof(GameObject)) return Node(go, value).gameObject;
+            if (typeof(Component).IsAssignableFrom(t)) return Node(go, value).GetComponent(t);
+            if (typeof(UnityEngine.Object).IsAssignableFrom(t))
+            {
+                var plain = (UnityEngine.Object)UnityEngine.Object.New(t);
+                plain.name = value;
+                return plain;
+            }
+            if (t.IsArray || typeof(IList).IsAssignableFrom(t))
             {
                 string[] items = value.Split(';');
-                Array a = Array.CreateInstance(t.GetElementType(), items.Length);
-                for (int i = 0; i < items.Length; i++) a.SetValue(FieldValue(t.GetElementType(), items[i], go), i);
+                Type item = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                IList a = t.IsArray ? Array.CreateInstance(item, items.Length) : (IList)Activator.CreateInstance(t);
+                for (int i = 0; i < items.Length; i++)
+                    if (t.IsArray) a[i] = FieldValue(item, items[i], go);
+                    else a.Add(FieldValue(item, items[i], go));
                 return a;
             }
-            if (t != typeof(Vector3)) return Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
+            if (t != typeof(Vector3) && t != typeof(Vector2)) return Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
             float[] v = new float[3];
             string[] parts = value.Split(',');
             for (int i = 0; i < parts.Length && i < 3; i++) float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]);
-            return new Vector3(v[0], v[1], v[2]);
+            return t == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v[2]);
+        }
+
+        static Transform Node(GameObject go, string path)
+        {
+            Transform t = go.transform;
+            foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+                t = part == ".." ? t.parent : t.Find(part);
+            return t;
         }
 
         // By simple name in every loaded assembly; the game's and the plug-ins' are loaded first.

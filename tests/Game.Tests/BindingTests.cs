@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using LuaFramework;
 using UnityEngine;
@@ -24,11 +23,10 @@ function cd_done() print('cd done') end";
     static GameObject Root;
     static T C<T>(string path) where T : Component { return Root.transform.Find(path).GetComponent<T>(); }
     static GameObject G(string path) { return Root.transform.Find(path).gameObject; }
-    static Sprite Pic() { return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero); }
     static void Click(string path) { Host.RunSeconds(0.5f); C<Button>(path).OnPointerClick(new PointerEventData()); }
 
-    // The panel as the Lua side opens it: the prefab from the database through PanelManager, with the
-    // references its Inspector keeps, copied and named after the panel; then its data, as panel_data.
+    // The panel as the Lua side opens it: the prefab from the database through PanelManager, copied
+    // and named after the panel; then its data, as panel_data.
     static UIAttrBindParent Open()
     {
         TestGame.Start();
@@ -36,27 +34,6 @@ function cd_done() print('cd done') end";
         GameObject pre = null;
         Mgr<PanelManager>("PanelManager").CreateOtherObj("panel_bind", p => pre = p);
         TestGame.RunUntil(() => pre != null);
-        Root = pre;
-        pre.GetComponent<UIAttrBindParent>().HideGroups = new List<GroupArray> {
-            new GroupArray { group_flag = "a", group_obj = new[] { G("ga") }, call_back = "on_a", panel = pre },
-            new GroupArray { group_flag = "b", group_obj = new[] { G("gb") }, call_back = "on_b" } };
-        C<UIBindChild_Image>("icon").subImages.Add(C<Image>("icon/sub"));
-        C<UIAutoBind_Button>("tab1").selected_image = C<Image>("tab1/sel");
-        C<UIAutoBind_Button>("tab2").selected_image = C<Image>("tab2/sel");
-        var shop = C<UIAutoBind_Button>("shop");
-        shop.lock_show.Add(G("shop/lock"));
-        shop.TargetImge = C<Image>("shop/pic");
-        shop.LockPic = Pic();
-        shop.NormalPic = Pic();
-        shop.vLockSize = new Vector2(10, 10);
-        var cd = C<UIBindListChild_ImgTmProg>("list/row/cd");
-        cd.img = C<Image>("list/row/cd/fill");
-        cd.time = C<Text>("list/row/cd/time");
-        C<UIBindListChild_Multiple_Button>("list/row/act").button_groups = new List<BtnData> {
-            new BtnData { group_flag = "buy", btn1 = C<UINormalButton>("list/row/act/buy"), call_back = "on_buy", panel = pre,
-                group_obj = new List<GameObject> { G("list/row/act/buy") }, UIText = C<Text>("list/row/act/buy/Text") },
-            new BtnData { group_flag = "use", btn1 = C<UINormalButton>("list/row/act/use"), call_back = "on_use",
-                group_obj = new List<GameObject> { G("list/row/act/use") } } };
         Root = Object.Instantiate(pre);
         Root.name = "panel_bind";
         return Root.GetComponent<UIAttrBindParent>();
