@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK (Facebook.Unity.FB and its result types): Init answers at once
-// and a login is answered as cancelled, since no Facebook app is there to sign in with. Each call
-// is recorded in SdkCalls.
+// and a login is answered as cancelled, since no Facebook app is there to sign in with; only a
+// test may set the next login's answer, through TestNextLogin. Each call is recorded in SdkCalls.
 using System.Collections.Generic;
 
 namespace Facebook.Unity
@@ -29,6 +29,14 @@ namespace Facebook.Unity
 
     public static class FB
     {
+        private static ILoginResult nextLogin;
+
+        // For tests only: the next LogInWithReadPermissions answers with this result.
+        public static void TestNextLogin(ILoginResult result)
+        {
+            nextLogin = result;
+        }
+
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
             SdkCalls.Add("FB.Init");
@@ -38,7 +46,9 @@ namespace Facebook.Unity
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             SdkCalls.Add("FB.LogInWithReadPermissions", string.Join(" ", permissions));
-            callback(new LoginResult { Cancelled = true, RawResult = "{\"cancelled\":true}" });
+            ILoginResult result = nextLogin ?? new LoginResult { Cancelled = true, RawResult = "{\"cancelled\":true}" };
+            nextLogin = null;
+            callback(result);
         }
     }
 }

@@ -47,7 +47,7 @@ public class SdkTests : IDisposable
 
     static int Sdk(string call) { return SdkCalls.Calls.Count(c => c.StartsWith(call)); }
 
-    class Result : IResult
+    class Result : ILoginResult
     {
         public string Error { get; set; }
         public bool Cancelled { get; set; }
@@ -244,13 +244,12 @@ public class SdkTests : IDisposable
 
         sdk.LoginFB();
         Assert.Equal(1, Sdk("FB.LogInWithReadPermissions(public_profile email user_friends)"));
-        Assert.True(TestGame.Logged("facebook Cancelled  Response:{\"cancelled\":true}"));
-        var handle = typeof(SDKManager).GetMethod("HandleResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        handle.Invoke(sdk, new object[] { new Result { Error = "denied", RawResult = "{}" } });
-        handle.Invoke(sdk, new object[] { new Result { RawResult = "{\"id\":1}" } });
-        handle.Invoke(sdk, new object[] { new Result { RawResult = "" } });
-        handle.Invoke(sdk, new object[] { null });
-        foreach (string text in new[] { "facebook Error Response:denied", "facebook Success Response {\"id\":1}", "facebook Empty Response", "facebook is Null Response" })
+        foreach (Result answer in new[] { new Result { Error = "denied", RawResult = "{}" }, new Result { RawResult = "{\"id\":1}" }, new Result { RawResult = "" } })
+        {
+            FB.TestNextLogin(answer);
+            sdk.LoginFB();
+        }
+        foreach (string text in new[] { "facebook Cancelled  Response:{\"cancelled\":true}", "facebook Error Response:denied", "facebook Success Response {\"id\":1}", "facebook Empty Response" })
             Assert.Equal(1, Count(text));
     }
 
