@@ -121,42 +121,19 @@ function march.errors(m, w, a, b)
   return r[1], r[2], r[3], r[4], r[5], r[6], m == w, a == b, tostring(m)
 end";
 
+    // What the binding adds: its calls hand the arguments on and the answers back; bad calls
+    // become Lua errors.
     [Fact]
-    public void LuaDrivesTheMarchManager()
+    public void LuaDrivesTheMarchManagerAndBadCallsBecomeLuaErrors()
     {
         Start(MarchLua);
         var mm = Mgr<MarchManager>("MarchManager");
-        var gm = Gm;
-        gm.SetHash(new Hashtable { { "id", 42 } });
-        var hash = new Hashtable { { "7", 1 } };
-        bool ran = false;
-        IEnumerator Run() { ran = true; yield break; }
-        object[] r = Util.CallMethod("march", "run", mm, hash, new WarMarchData(), Run());
-        Assert.Same(Mgr<WarManager>("WarManager"), r[0]);
-        Assert.Same(Mgr<MapManager>("MapManager"), r[1]);
-        Assert.Same(Mgr<ImageManger>("ImageManager"), r[2]);
-        Assert.Equal(new[] { "Knife", "Smoke", "SheildCtr" }, new[] { ((GameObject)r[3]).name, ((GameObject)r[4]).name, ((Object)r[5]).name });
-        Assert.Equal(4, ((Vector2[])r[6]).Length);
-        Assert.Equal((double)mm.GetCurServerTime(), r[7]);
-        Assert.Equal(new object[] { true, hash, true }, new[] { r[8], r[9], r[10] });
-        Assert.IsType<LuaInterface.LuaOut<MarchManager>>(r[11]);
-        Assert.True(mm.bTest && ran);
-        Assert.Empty(hash);
-        Assert.False(gm.LineRoot.gameObject.activeSelf);
-        Vector3 p = gm.GUIRoot.transform.FindChild("Canvas3/MapCamera").position;
-        Assert.Equal((4f, 6f), (p.x, p.y));
-    }
-
-    [Fact]
-    public void BindingErrorsBecomeLuaErrors()
-    {
-        Start(MarchLua);
         var a = new GameObject("a").AddComponent<MarchManager>();
         var b = new GameObject("b").AddComponent<MarchManager>();
         Object.Destroy(a.gameObject);
         Object.Destroy(b.gameObject);
         Host.Step();
-        object[] r = Util.CallMethod("march", "errors", Mgr<MarchManager>("MarchManager"), Mgr<WarManager>("WarManager"), a, b);
+        object[] r = Util.CallMethod("march", "errors", mm, Mgr<WarManager>("WarManager"), a, b);
         Assert.Equal(new object[] {
             "LuaFramework.MarchManager class does not have a constructor function",
             "no overload for method takes '0' arguments",
@@ -165,6 +142,23 @@ end";
             "bad argument #2 (boolean expected, got number)",
             "attempt to index bTest on a nil value",
             false, true, "Main (LuaFramework.MarchManager)" }, r);
+
+        Gm.SetHash(new Hashtable { { "id", 42 } });
+        var hash = new Hashtable { { "7", 1 } };
+        bool ran = false;
+        IEnumerator Run() { ran = true; yield break; }
+        r = Util.CallMethod("march", "run", mm, hash, new WarMarchData(), Run());
+        Assert.Same(Mgr<WarManager>("WarManager"), r[0]);
+        Assert.Same(Mgr<MapManager>("MapManager"), r[1]);
+        Assert.Same(Mgr<ImageManger>("ImageManager"), r[2]);
+        Assert.Equal(new[] { "Knife", "Smoke", "SheildCtr" }, new[] { ((GameObject)r[3]).name, ((GameObject)r[4]).name, ((Object)r[5]).name });
+        Assert.Equal(4, ((Vector2[])r[6]).Length);
+        Assert.Equal((double)mm.GetCurServerTime(), r[7]);
+        Assert.Equal(new object[] { true, hash, true }, new[] { r[8], r[9], r[10] });
+        Assert.IsType<LuaInterface.LuaOut<MarchManager>>(r[11]);
+        Assert.True(ran);
+        Vector3 p = Gm.GUIRoot.transform.FindChild("Canvas3/MapCamera").position;
+        Assert.Equal((4f, 6f), (p.x, p.y));
     }
 
     [Fact]

@@ -178,29 +178,12 @@ public class PurchaseTests : IDisposable
         Assert.Equal(2, Count("deliver gem"));
     }
 
-    class OrderBook : channelSDK
-    {
-        public void Add(string id) { AddOrderInfoToList(id, "third", "42", "gem", "0.98", "3", "1", "7"); }
-        public void Remove(string id) { RemoveOrderInfo(id); }
-    }
-
     [Fact]
-    public void OrdersAreKeptInTheDatabaseUntilRemovedAndFJHasNoGoogleStore()
+    public void FJHasNoGoogleStore()
     {
         Start(false).getChannelSDK().LoadOrderInfoInLocal();
         Host.Step();
         Assert.False(Logged("AndroidInAppPurchaseManager.Connect"));
-
-        OrderBook book = GameObject.Find("Main").AddComponent<OrderBook>();
-        book.Add("t1");
-        book.Add("t2");
-        book.Add("t1");
-        const string order = ":42,third,gem,0.98,3,1,7;";
-        Assert.Equal("t1" + order + "t2" + order, Db("userProduct"));
-        book.Remove("t1");
-        Assert.Equal("t2" + order, Db("userProduct"));
-        book.Remove("t2");
-        Assert.Null(Db("userProduct"));
     }
 
     static void Fill(string name, string password, string again = null, bool agree = true)

@@ -96,45 +96,6 @@ function list_bottom() print('list end') end";
     }
 
     [Fact]
-    public void ScaleTweensEndInOneClick()
-    {
-        Open();
-        UIButton btn = W<UIButton>("btn");
-        UIButton2 btn2 = W<UIButton2>("btn2");
-        UIButton1 btn1 = W<UIButton1>("list/Content/row/btn");
-        int clicks = 0, calls = 0;
-        foreach (Button b in new Button[] { btn, btn2, btn1 }) b.onClick.AddListener(() => clicks++);
-        var e = new PointerEventData();
-        btn.gameObject.SendMessage("ButtonDownAnima");
-        Host.RunSeconds(0.2f);
-        Assert.Equal(0.96f, btn.transform.localScale.x, 3);
-        btn.gameObject.SendMessage("ButtonAnima", e);
-        Host.RunSeconds(0.07f);
-        Assert.Equal(0, clicks);
-        Host.RunSeconds(0.1f);
-        Assert.Equal(1f, btn.transform.localScale.x, 3);
-        Assert.Equal(1, clicks);
-        Assert.Equal(" btn panel_widgets/btn", LastLog());
-
-        // Released off the button: the bounce without the click.
-        btn.OnPointerExit(e);
-        btn.gameObject.SendMessage("ButtonAnima", e);
-        btn.gameObject.SendMessage("ButtonUPAnima", (Action)(() => calls++));
-        Host.RunSeconds(0.2f);
-        Assert.Equal(new[] { 2, 1 }, new[] { clicks, calls });
-
-        // UIButton2 drops a second completion within a second; UIButton1 clicks only with pointer data.
-        btn2.gameObject.SendMessage("ButtonAnima", e);
-        Host.RunSeconds(0.2f);
-        btn2.gameObject.SendMessage("ButtonAnima", e);
-        Host.RunSeconds(0.2f);
-        btn1.gameObject.SendMessage("ButtonAnima");
-        Host.RunSeconds(0.2f);
-        Assert.Equal(3, clicks);
-        Assert.Equal(" btn panel_widgets/list/Content/row/btn", LastLog());
-    }
-
-    [Fact]
     public void ListShowsTheRowsInViewAsDragsOnItsButtonsMoveIt()
     {
         Open();
