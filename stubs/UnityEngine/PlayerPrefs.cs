@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static string file;
-        // Each value is stored as its kind (s, i or f), a colon, and the value as text.
+        // Each value is stored as its kind (s or i), a colon, and the value as text.
         static Dictionary<string, string> prefs;
 
         static Dictionary<string, string> Prefs
@@ -49,25 +49,11 @@ namespace UnityEngine
             return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
         }
 
-        public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture)); }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string v = Get(key, 'f');
-            return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
-        }
-
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 
         public static void DeleteKey(string key)
         {
             Prefs.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Prefs.Clear();
             Save();
         }
 

@@ -10,6 +10,5 @@ namespace UnityEngine
         public static float unscaledTime { get { return (float)Host.time; } }
         public static float realtimeSinceStartup { get { return (float)Host.time; } }
         public static float deltaTime { get { return Host.FrameStep; } }
-        public static int frameCount { get { return Host.frame; } }
     }
 }
