@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Animator, Renderer, Canvas, AudioSource): components
-// that animate, draw or play sound, keeping what they are told; nothing is drawn or heard.
+// Stand-in for the Unity engine (UnityEngine.Animator, Renderer, Canvas): components that animate
+// or draw, keeping what they are told; nothing is drawn.
 namespace UnityEngine
 {
     public class Animator : Behaviour
@@ -23,9 +23,5 @@ namespace UnityEngine
         public string sortingLayerName { get; set; } = "Default";
         public bool overrideSorting { get; set; }
         public int sortingOrder { get; set; }
-    }
-
-    public class AudioSource : Behaviour
-    {
     }
 }

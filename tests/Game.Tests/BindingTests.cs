@@ -179,7 +179,7 @@ function cd_done() print('cd done') end";
         Assert.False(G("tab1/sel").activeSelf);
         Assert.Single(Host.Log, line => line.Contains("tab 1"));
         Click("shop");
-        Assert.True(TestGame.Logged("shop opened") && TestGame.Logged("Playsound coin"));
+        Assert.True(TestGame.Logged("shop opened") && TestGame.Logged("no sound coin"));
 
         // Locked: grey, its lock pictures shown, and clickable (to lockfun) only when lock_clickable.
         Data(p, "{ lock = { shop = true } }");

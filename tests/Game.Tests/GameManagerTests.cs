@@ -41,7 +41,6 @@ public class GameManagerTests
             Assert.Equal(2, Gm.nBaseLang);
 
             Gm.SetMusicOn(false);
-            Assert.True(TestGame.Logged("StopBacksound loading"));
             Gm.SetSoundOn(false);
             Gm.SetItemOrder(false);
             Gm.SetPhoneLevel(1);
@@ -49,7 +48,7 @@ public class GameManagerTests
             Gm.SetPhoneLevel(-1);
             Gm.SaveSeting(4);
             Start(dir);
-            Assert.False(Gm.bMusicON || Gm.bSoundON || Gm.ItemOrderON);
+            Assert.False(Gm.bMusicON || Gm.bSoundON || Gm.ItemOrderON || Mgr<MusicManager>("MusicManager").GetComponent<AudioSource>().isPlaying);
             Assert.Equal(1, Gm.GetPhoneLevel());
             Assert.Equal(4, Gm.nLang);
 

@@ -57,6 +57,12 @@ function list_bottom() print('list end') end";
         (h as Selectable)?.OnPointerUp(e);
     }
 
+    // The sounds playing the clip, each on its own source under the MusicManager.
+    static int Playing(string clip)
+    {
+        return Mgr<MusicManager>("MusicManager").GetComponentsInChildren<AudioSource>().Count(s => s.isPlaying && s.clip.name == clip);
+    }
+
     [Fact]
     public void TapsClickOnceWithTheirSoundsAndAreLoggedByPath()
     {
@@ -70,7 +76,7 @@ function list_bottom() print('list end') end";
         Assert.Equal(1, clicks);
         Assert.Equal(" btn panel_widgets/btn", LastLog());
         Assert.Equal(1, Count("finger false"));
-        Assert.Equal(0, Count("Playsound"));
+        Assert.Equal(0, Count("no sound"));
 
         btn.SetBtnSound("tick", "tock");
         btn2.SetBtnSound("ping", "");
@@ -80,19 +86,36 @@ function list_bottom() print('list end') end";
         Assert.Equal(3, clicks);
         Assert.True(btn2.enabled);
         Assert.Equal(" btn2 panel_widgets/btn2", LastLog());
-        Assert.Equal(new[] { 1, 1, 1, 3 }, new[] { Count("Playsound tick"), Count("Playsound tock"), Count("Playsound ping"), Count("Playsound") });
+        Assert.Equal(new[] { 1, 1, 1, 3 }, new[] { Count("no sound tick"), Count("no sound tock"), Count("no sound ping"), Count("no sound") });
 
         // UINormalButton: a second tap within 0.3 s is dropped; the click sound follows the click.
         Tap(normal);
         Tap(normal);
         Assert.Equal(4, clicks);
-        Assert.Equal(1, Count("Playsound effect_click_01"));
+        Assert.Equal(1, Playing("effect_click_01"));
         Host.RunSeconds(0.34f);
         normal.SetBtnSound("", "");
         Tap(normal);
         Assert.Equal(5, clicks);
-        Assert.Equal(1, Count("Playsound effect_click_01"));
+        Assert.Equal(0, Playing("effect_click_01"));
         Assert.Equal(5, Count("finger false"));
+    }
+
+    [Fact]
+    public void LoadingMusicLoopsAndButtonSoundsFollowTheirSwitches()
+    {
+        Open();
+        AudioSource music = Mgr<MusicManager>("MusicManager").GetComponent<AudioSource>();
+        Assert.True(music.isPlaying && music.loop && music.clip.name == "loading");
+        Gm.SetMusicOn(false);
+        Assert.False(music.isPlaying);
+        Gm.SetMusicOn(true);
+        Assert.True(music.isPlaying);
+
+        // With the sound off a tap plays no click.
+        Gm.SetSoundOn(false);
+        Tap(W<UINormalButton>("normal"));
+        Assert.Equal(0, Playing("effect_click_01"));
     }
 
     [Fact]
