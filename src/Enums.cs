@@ -106,8 +106,8 @@ public enum emFunType
 /// </summary>
 public enum ChannelType
 {
-    test_fj = 0,
-    google = 1,
+    google = 0,
+    test_fj = 1,
 }
 
 /// <summary>

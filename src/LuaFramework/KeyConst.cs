@@ -1,12 +1,12 @@
 namespace LuaFramework
 {
     /// <summary>
-    /// SDK ids. The arrays are indexed by AppConst.nLoginType (ChannelType: test_fj, google).
+    /// SDK ids. The arrays are indexed by AppConst.nLoginType (ChannelType: google, test_fj).
     /// </summary>
     public static class KeyConst
     {
         public static string[] strTalkingDataID = { "YOUR_TALKINGDATA_APP_ID", "YOUR_TALKINGDATA_APP_ID" };
-        public static string[] strTalkingDataChanel = { "test_fj", "google" };
+        public static string[] strTalkingDataChanel = { "google", "test_fj" };
 
         public static string strHelpShiftKey = "YOUR_HELPSHIFT_API_KEY";
         public static string strHelpShiftDomain = "YOUR_HELPSHIFT_DOMAIN";

@@ -27,7 +27,7 @@ public class SdkTests : IDisposable
         SDKManager.bInitSdk = false;
     }
 
-    static SDKManager Start(bool sdk, int channel = 0)
+    static SDKManager Start(bool sdk, int channel = (int)ChannelType.test_fj)
     {
         AppConst.bUseVelroZoSDK = sdk;
         AppConst.nLoginType = channel;
@@ -72,6 +72,7 @@ public class SdkTests : IDisposable
 
         sdk = Start(true, (int)ChannelType.google);
         Assert.Equal(typeof(channelSDK), sdk.getChannelSDK().GetType());
+        Assert.Equal(2, Sdk("TalkingDataGA.OnStart(YOUR_TALKINGDATA_APP_ID, google)") + Sdk("AlipaySdk.Init"));
         Assert.True(Java("init", Activity));
         Assert.Null(Start(false, (int)ChannelType.google).getChannelSDK());
         Assert.Null(Start(false, 2).getChannelSDK());
