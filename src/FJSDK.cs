@@ -66,6 +66,8 @@ public class FJSDK : channelSDK
 
     public override void InitSDK(AndroidJavaObject obj, AndroidJavaClass cur)
     {
+        curActivity = obj;
+        curclass = cur;
         Init();
     }
 

@@ -281,7 +281,7 @@ public class SdkTests : IDisposable
         Assert.True(TestGame.Logged("urls asked"));
         sdk.CreateNewAccount(7, "ann", 1, 0);
         sdk.LoginSucces();
-        Assert.Equal(2, Count("Java Activity is null"));
+        Assert.True(Java("RegisterWithAccountID", "7") && Java("setLoginSuccessBusiness", ""));
 
         sdk.StartMission("m1");
         sdk.ReStartGame();
