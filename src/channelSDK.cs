@@ -383,6 +383,9 @@ public class channelSDK : Base
     }
     public static void InitGoogleIAP()
     {
+        AndroidInAppPurchaseManager.ActionBillingSetupFinished -= OnBillingConnected;
+        AndroidInAppPurchaseManager.ActionProductPurchased -= OnProductPurchased;
+        AndroidInAppPurchaseManager.ActionProductConsumed -= OnProductConsumed;
         AndroidInAppPurchaseManager.ActionBillingSetupFinished += OnBillingConnected;
         AndroidInAppPurchaseManager.ActionProductPurchased += OnProductPurchased;
         AndroidInAppPurchaseManager.ActionProductConsumed += OnProductConsumed;

@@ -123,6 +123,12 @@ public class PurchaseTests : IDisposable
         Assert.False(Logged("Purchase(gem"));
 
         Connect(sdk);
+        sdk.ReStartGame();
+        TestGame.RunUntil(() => Count("startloadgame") == 2);
+        Gm.SetHash(new Hashtable { { "id", 42L } });
+        sdk = Mgr<SDKManager>("SDKManager");
+        sdk.getChannelSDK().LoadOrderInfoInLocal();
+        TestGame.RunUntil(() => Count("Connection Response: 0") == 2);
         Buy(sdk);
         Buy(sdk);
         Assert.True(Logged("box You have an unprocessed order！"));
