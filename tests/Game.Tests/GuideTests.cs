@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using LuaFramework;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
@@ -94,7 +95,7 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
         Assert.True(On("/FingerBuildObj"));
 
         var cover = Find<Button>(C + "/buildcover");
-        cover.OnPointerClick(null);
+        cover.OnPointerClick(new PointerEventData());
         Assert.Equal("Build", Parent(build));
         Assert.True(build.GetComponent<BoxCollider>().enabled);
         Assert.False(On("/buildcover") || On("/FingerBuildObj"));
@@ -109,10 +110,10 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
         var guide = Guide();
         guide.AddBtnListener(1, btn, 2, "", "Well done", "ren_1", 0, 0, false, 1, 100, 50, 0, "", 0, btn.transform);
         guide.SetLuaFun(7);
-        Find<Button>(C).OnPointerClick(null); // type 2: the cover takes no clicks
+        Find<Button>(C).OnPointerClick(new PointerEventData()); // type 2: the cover takes no clicks
         Assert.Equal(0, Count("ng.callluafun"));
-        btn.OnPointerClick(null);
-        btn.OnPointerClick(null);
+        btn.OnPointerClick(new PointerEventData());
+        btn.OnPointerClick(new PointerEventData());
         Assert.Equal(1, Count("ng.callluafun(7)"));
 
         guide.RemoveBtnListener(btn);
@@ -123,7 +124,7 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
         Assert.Equal(0, Count("ng.ActGuide()"));
         Host.RunSeconds(1); // the last text stays 10 s, then the next step after 0.2 s
         Assert.Equal(1, Count("ng.ActGuide()"));
-        btn.OnPointerClick(null);
+        btn.OnPointerClick(new PointerEventData());
         Assert.Equal(1, Count("ng.callluafun"));
     }
 
@@ -143,7 +144,7 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
         Host.RunSeconds(1.5f); // typed, then the 1 s delay
         Assert.True(btn.enabled);
         Assert.Equal(1, Count("ng.BtnCallBack()"));
-        btn.OnPointerClick(null); // not hooked to the step
+        btn.OnPointerClick(new PointerEventData()); // not hooked to the step
         Assert.Equal(0, Count("ng.callluafun"));
     }
 
@@ -197,7 +198,7 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
         Host.RunSeconds(0.45f);
         Assert.Equal("ren_3", Find<Image>(C + "/MsgObj/LMsg/bg/Lplayer").sprite.name);
         Assert.NotEqual("Bob: Hello", text.text);
-        Find<Button>(C).OnPointerClick(null);
+        Find<Button>(C).OnPointerClick(new PointerEventData());
         Assert.Equal("Bob: Hello", text.text);
         Host.RunSeconds(1.1f);
         Assert.Equal(1, Count("ng.callluafun(3)"));
@@ -292,7 +293,7 @@ builds = { [11] = { pos = 1, id = 11, build_status = 1, build_type = 10, level =
         Host.RunSeconds(1);
         Assert.True(exit.gameObject.activeSelf);
         Assert.Equal("exit T_7249", Find<Text>("Canvas1/GuiCamera1/ExitGuide/Text").text);
-        exit.OnPointerClick(null);
+        exit.OnPointerClick(new PointerEventData());
         Assert.Equal(1, Count("ng.exitguide()"));
         Assert.False(exit.gameObject.activeSelf || On(""));
     }
