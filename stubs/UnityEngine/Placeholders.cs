@@ -68,8 +68,7 @@ namespace UnityStandIn
             int eq = setting.IndexOf('=');
             string key = setting.Substring(0, eq), value = setting.Substring(eq + 1);
             string[] parts = value.Split(',');
-            float[] v = new float[3];
-            for (int i = 0; i < parts.Length && i < 3; i++) float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]);
+            float[] v = Floats(parts);
             switch (key)
             {
                 case "tag": go.tag = value; break;
@@ -129,17 +128,21 @@ namespace UnityStandIn
             {
                 string[] items = value.Split(';');
                 Type item = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                IList a = t.IsArray ? Array.CreateInstance(item, items.Length) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < items.Length; i++)
-                    if (t.IsArray) a[i] = FieldValue(item, items[i], go);
-                    else a.Add(FieldValue(item, items[i], go));
-                return a;
+                Array a = Array.CreateInstance(item, items.Length);
+                for (int i = 0; i < items.Length; i++) a.SetValue(FieldValue(item, items[i], go), i);
+                return t.IsArray ? a : Activator.CreateInstance(t, a);
             }
             if (t != typeof(Vector3) && t != typeof(Vector2)) return Convert.ChangeType(value, t, CultureInfo.InvariantCulture);
-            float[] v = new float[3];
-            string[] parts = value.Split(',');
-            for (int i = 0; i < parts.Length && i < 3; i++) float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]);
+            float[] v = Floats(value.Split(','));
             return t == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v[2]);
+        }
+
+        // Up to three numbers; the missing ones are 0.
+        static float[] Floats(string[] parts)
+        {
+            float[] v = new float[3];
+            for (int i = 0; i < parts.Length && i < 3; i++) float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]);
+            return v;
         }
 
         static Transform Node(GameObject go, string path)
