@@ -65,7 +65,7 @@ namespace LuaFramework
             bMusicOn = bValue;
             if (!bValue)
                 backSource.Stop();
-            else if (backSource.clip != null && !backSource.isPlaying)
+            else if (!backSource.isPlaying)
                 backSource.Play();
         }
 
