@@ -77,13 +77,13 @@ public class UIBindListChild_Multiple_Button : UIBindChildBase {
         mBaseParent   = o[0] as Transform;
         mNodeParent   = o[1] as Transform;
 
-        // With more than two arguments, the row index comes from the first of o[2] or o[3] that
-        // parses as an integer, counted from 1, so it is lowered by one. The entries must be
-        // strings, or the cast throws.
+        // With more than two arguments, the row index comes from the first of o[2] or o[3] (when
+        // given) that parses as an integer, counted from 1, so it is lowered by one. The entries
+        // must be strings, or the cast throws.
         if (o.Length > 2)
         {
             int iIndex = 0;
-            if (!int.TryParse((string)o[2], out iIndex))
+            if (!int.TryParse((string)o[2], out iIndex) && o.Length > 3)
             {
                 int.TryParse((string)o[3], out iIndex);
             }

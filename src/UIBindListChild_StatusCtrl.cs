@@ -19,13 +19,13 @@ public class UIBindListChild_StatusCtrl : UIBindChild_StatusCtrl {
         mBaseParent = o[0] as Transform;
         mNodeParent = o[1] as Transform;
 
-        // With more than two arguments, the index comes from o[2], or o[3] if o[2] does not parse.
-        // It counts from 1 and must be a string.
+        // With more than two arguments, the index comes from o[2], or o[3] (when given) if o[2]
+        // does not parse. It counts from 1 and must be a string.
         if (o.Length > 2) {
             //useful main listitem, command with titleitem and fun Bind() 
             //titleitem is 2 or 3
             int iIndex = 0;
-            if (!int.TryParse((string) o[2], out iIndex)) {
+            if (!int.TryParse((string) o[2], out iIndex) && o.Length > 3) {
                 int.TryParse((string) o[3], out iIndex);
             }
             // Lowered by one to give a zero-based row.

@@ -30,14 +30,14 @@ public class UIBindListChild_Text : UIBindChild_Text
         mBaseParent = o[0] as Transform;
         mNodeParent = o[1] as Transform;
 
-        // The index comes from o[2], or o[3] if that fails, counting from 1; the entries must be
-        // strings.
+        // The index comes from o[2], or o[3] (when given) if that fails, counting from 1; the
+        // entries must be strings.
         if (o.Length > 2)
         {
             //useful main listitem, command with titleitem and fun Bind() 
             //titleitem is 2 or 3
             int iIndex = 0;
-            if (!int.TryParse((string)o[2], out iIndex))
+            if (!int.TryParse((string)o[2], out iIndex) && o.Length > 3)
             {
                 int.TryParse((string)o[3], out iIndex);
             }

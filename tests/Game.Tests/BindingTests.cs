@@ -131,6 +131,10 @@ function cd_done() print('cd done') end";
         list.GetChild(1).Find("act/use").GetComponent<Button>().OnPointerClick(new PointerEventData());
         Assert.True(TestGame.Logged("use 8"));
 
+        // Bound from the script with three arguments, the third no number: the row still asks its list.
+        G("list/row/act").SendMessage("Bind", new object[] { list, list.GetChild(0), "x" });
+        Assert.True(TestGame.Logged("list row -1 not contains key act"));
+
         Data(p, "{ list = { { title = 'r1' } } }");
         Assert.True(list.GetChild(0).gameObject.activeSelf);
         Assert.False(list.GetChild(1).gameObject.activeSelf || list.GetChild(2).gameObject.activeSelf);
