@@ -30,7 +30,7 @@ public class UIChatList : MonoBehaviour
         DataList.Clear();
         // Keys are doubles 1..n, which is how number keys come through; at most 20 rows are read
         // and missing keys are skipped.
-        for (double i = 1; i <= 20 && i < hash.Count + 1; i++)
+        for (double i = 1; i <= 20 && DataList.Count < hash.Count; i++)
         {
             if (hash.ContainsKey(i))
             {
