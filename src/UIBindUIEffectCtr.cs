@@ -30,6 +30,10 @@ public class UIBindUIEffectCtr : UIBindChildBase {
 	}
 
 	private bool bPlayEffect = false;
+	/// <summary>
+	/// Counts the loads asked for; only the latest one's callback makes an effect.
+	/// </summary>
+	private int nLoad = 0;
 	void UpdateData(object data) {
 		Hashtable ht = data as Hashtable;
 		// Both "ab" and "effect" are required, or nothing changes.
@@ -53,9 +57,10 @@ public class UIBindUIEffectCtr : UIBindChildBase {
 		}
 
 		// The callback may run later; the prefab is cloned under this object at zero offset and
-		// unit scale.
+		// unit scale, and shown only when "play" is set.
+		int nThisLoad = ++nLoad;
 		panel.GetEffectObj(abName, effectName, delegate(UnityEngine.GameObject pre) {
-			if (pre == null) {
+			if (pre == null || nThisLoad != nLoad) {
 				return;
 			}
 
@@ -64,7 +69,7 @@ public class UIBindUIEffectCtr : UIBindChildBase {
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localScale = Vector3.one;
 			go.name = effectName;
-		go.SetActive(true);
+			go.SetActive(bPlayEffect);
 		});
 
 	}
