@@ -38,6 +38,11 @@ public class UIChildChangeCtr : MonoBehaviour
             {
                 OtherTrans = DataList[j].NowParent;
                 nChildCount = DataList[j].ChildTrans.Count;
+                // A group still under its new parent keeps the positions recorded when it moved.
+                if (nChildCount > 0 && DataList[j].ChildTrans[0].parent == OtherTrans)
+                {
+                    continue;
+                }
                 // Positions are recorded fresh each time so GetRecordPos index x matches
                 // ChildTrans index x.
                 DataList[j].ClearRecordList();
