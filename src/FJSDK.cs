@@ -386,6 +386,8 @@ public class FJSDK : channelSDK
         {
             Debuger.Log("error is login:" + www.error + "  " + test);
             ShowTip(www.error);
+
+            LoginResultFail(FAIL);
         }
         else
         {
@@ -458,6 +460,8 @@ public class FJSDK : channelSDK
         {
             Debuger.Log("error is login:" + www.error + "  " + test);
             ShowTip(www.error);
+
+            LoginResultFail(FAIL);
         }
         else
         {

@@ -305,6 +305,33 @@ public class PurchaseTests : IDisposable
     }
 
     [Fact]
+    public void SavedAccountAndGuestLoginsMetByANetworkErrorShowTheLoginModesAndCanBeTriedAgain()
+    {
+        SDKManager sdk = Start(false);
+        string account = Host.PersistentDataPath;
+        sdk.LoginToServer();
+        Register("carol1", "abc123");
+        Wait("ValvoRioLogin 10001");
+        sdk = Start(false);
+        string guest = Host.PersistentDataPath;
+        sdk.LoginToServer();
+        Click("ChooseLoginMode/GuestLoginBtn");
+        Wait("ValvoRioLogin 10002");
+
+        server.Kill();
+        server.WaitForExit();
+        foreach (string data in new[] { account, guest })
+        {
+            sdk = Start(false, data);
+            sdk.LoginToServer();
+            Wait("error is login");
+            Assert.True(Shown("ChooseLoginMode") && !Shown("Login"));
+            sdk.LoginToServer();
+            TestGame.RunUntil(() => Count("error is login") == 2);
+        }
+    }
+
+    [Fact]
     public void FJPayGetsAnOrderGoesOnToAlipayAndItsReceiptIsUnpaid()
     {
         SDKManager sdk = Start(false);
