@@ -200,7 +200,7 @@ namespace LuaFramework
             try
             {
                 AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject jo = jc.Get<AndroidJavaObject>("currentActivity");
+                AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 
                 string idfs = jo.Call<string>("getGoogleAid");
                 Util.Log("googleaid is " + idfs + "\n" +
