@@ -289,7 +289,8 @@ namespace SELDATEC
 		public static void trackEvent(string eventName, Dictionary<string, string> parameters){
 			// parameters must not be null, because ToJavaHashMap enumerates it directly. An empty
 			// dictionary sends an empty HashMap.
-			Tracker.CallStatic("trackEvent",eventName,ToJavaHashMap(parameters));
+			using (AndroidJavaObject map = ToJavaHashMap(parameters))
+				Tracker.CallStatic("trackEvent",eventName,map);
 		}
 
      /// <summary>
