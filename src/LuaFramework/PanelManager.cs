@@ -305,7 +305,7 @@ namespace LuaFramework {
             WaitToCreateList.Add(strName);
 
             //关闭当前面板
-            if (panelCur != null && panelCur.GetUIType() != 1 && !MainUiList.ContainsKey(strName))
+            if (panelCur != null && panelCur.GetUIType() != 1 && !MainUiList.ContainsKey(strName) && !MainUiList.ContainsKey(panelCur.name))
             {
                 panelCur.Disable();
             }

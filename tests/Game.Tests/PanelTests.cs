@@ -7,10 +7,10 @@ using static TestGame;
 
 public class PanelTests
 {
-    // The Lua side: panel_create hears each outcome; panel_main and panel_bag stay open under the next panel.
+    // The Lua side: panel_create hears each outcome; panel_bag stays open under the next panel, and
+    // panel_main, the main interface, needs no type for that.
     const string Lua = @"panel_create = {}
 function panel_create.CallPanelFinish(n, go) print('finish ' .. n .. ' ' .. tostring(go ~= nil)) end
-panel_main = { GetUIType = function() return 1 end }
 panel_bag = { GetUIType = function() return 1 end, CloseUI = function() print('bag closed') end }";
 
     static PanelManager Start()
@@ -94,6 +94,7 @@ panel_bag = { GetUIType = function() return 1 end, CloseUI = function() print('b
         Assert.True(main.gameObject.activeSelf);
         Assert.False(p.CheckUIActive());
 
+        // panel_main is current and main interface, so it stays open under the window.
         p.PushPanel("panel_bag", 1);
         Assert.True(p.CheckUIActive());
         p.CloseAllUI("panel_bag");
