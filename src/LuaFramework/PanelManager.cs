@@ -807,8 +807,8 @@ namespace LuaFramework {
         }
 
         /// <summary>
-        /// Replaces every collection with an empty one. MainUiList is emptied as well, so until its
-        /// entries are added again every panel counts as non-main.
+        /// Replaces every collection with an empty one; MainUiList gets Awake's main interface
+        /// panels again.
         /// </summary>
         public override void Reset()
         {
@@ -819,6 +819,7 @@ namespace LuaFramework {
             ConfigList = new Dictionary<string, byte[]>();
             ObjPreList = new Dictionary<string, GameObject>();   //需要被预先加载的AB包
             MainUiList = new Dictionary<string, byte>();   //主界面UI 不需要被记录到界面堆栈
+            Awake();
         }
     }
 }

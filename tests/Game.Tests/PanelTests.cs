@@ -109,6 +109,13 @@ panel_bag = { GetUIType = function() return 1 end, CloseUI = function() print('b
         Assert.NotNull(p.GetUI("panel_main"));
         p.ClearAllUI();
         Assert.Null(p.GetUI("panel_main"));
+
+        // After a reset, once the freed panels are gone, panel_main still counts as main interface.
+        p.Reset();
+        Host.Step();
+        p.PushPanel("panel_main", 0);
+        TestGame.RunUntil(() => p.GetUI("panel_main") != null);
+        Assert.False(p.CheckUIActive());
     }
 
     [Fact]
