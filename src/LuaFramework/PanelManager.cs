@@ -640,6 +640,7 @@ namespace LuaFramework {
             var pre = request.asset;
             if (pre == null)
             {
+                WaitToCreateList.Remove(name);
                 object[] returnObjs2 = Util.CallMethod("panel_create", "CallPanelFinish", nfun, null);
                 if (returnObjs2 == null)
                 {
@@ -650,6 +651,7 @@ namespace LuaFramework {
             GameObject go = Instantiate(pre) as GameObject;
             if (go == null)
             {
+                WaitToCreateList.Remove(name);
                 object[] returnObjs2 = Util.CallMethod("panel_create", "CallPanelFinish", nfun, null);
                 if (returnObjs2 == null)
                 {
