@@ -102,6 +102,36 @@ function list_bottom() print('list end') end";
     }
 
     [Fact]
+    public void PressesReleasedOffTheButtonOrTurnedIntoAScrollGiveNoClick()
+    {
+        Open();
+        UIScrollRect scroll = W<UIScrollRect>("list");
+        foreach (Button b in new Button[] { W<UIButton>("btn"), W<UIButton2>("btn2") })
+        {
+            int clicks = 0;
+            b.onClick.AddListener(() => clicks++);
+            // Pressed, dragged off and released elsewhere.
+            var e = new PointerEventData();
+            b.OnPointerDown(e);
+            b.OnPointerExit(e);
+            b.OnPointerUp(e);
+            // Pressed in a list that takes the drag: the event system ends the press with a pointer up.
+            b.transform.SetParent(scroll.content);
+            b.OnPointerEnter(e);
+            b.OnPointerDown(e);
+            scroll.OnBeginDrag(e);
+            e.dragging = true;
+            b.OnPointerUp(e);
+            scroll.OnDrag(e);
+            scroll.OnEndDrag(e);
+            Assert.Equal(0, clicks);
+            Tap(b);
+            Assert.Equal(1, clicks);
+        }
+        Assert.Equal(2, Count("finger false"));
+    }
+
+    [Fact]
     public void LoadingMusicLoopsAndButtonSoundsFollowTheirSwitches()
     {
         Open();

@@ -120,7 +120,12 @@ namespace UnityEngine.UI {
         public override void  OnPointerUp(PointerEventData eventData)
         {
             base.OnPointerUp(eventData);
-            // The click fires on pointer up, whether or not the press started on this button.
+            // The click fires on pointer up. A press released off the button, or one that the
+            // event system ended because a scroll list above took the drag, gives no click, sound
+            // or log.
+            if (eventData.dragging || !bEnterBtn) {
+                return;
+            }
             base.OnPointerClick(eventData);
             if (strUpSound != string.Empty) {
                 musicmager.Playsound(strUpSound);

@@ -176,12 +176,16 @@ namespace UnityEngine.UI
         public override void OnPointerUp(UnityEngine.EventSystems.PointerEventData eventData)
         {
             base.OnPointerUp(eventData);
+            // A press released off the button, or one that the event system ended because a scroll
+            // list above took the drag, gives no click, sound or log.
+            if (eventData.dragging || !this.bEnterBtn)
+            {
+                return;
+            }
             if (this.strUpSound != string.Empty)
             {
                 this.musicmager.Playsound(this.strUpSound, UnityEngine.Vector3.zero, true, null);
             }
-            // Fires the click on every release, whether or not the pointer is still over the
-            // button.
             base.OnPointerClick(eventData);
             string text = string.Empty;
             string text2 = MathScr.GetPath(base.transform, out text);

@@ -10,6 +10,8 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 delta { get; set; }
         public Vector2 scrollDelta { get; set; }
+        // Set by the event system once the pointer's drag has started.
+        public bool dragging { get; set; }
     }
 
     public interface IBeginDragHandler
