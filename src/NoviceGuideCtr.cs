@@ -191,7 +191,7 @@ public class NoviceGuideCtr : MonoBehaviour
 		showcolor = new Color(0, 0, 0, 0.384f);
 		hidecolor = new Color(0, 0, 0, 0.004f);
 		RecordList = new List<RecordData>();
-		WorldCamera = Util.Get<Transform>(gamemager.GUIRoot, "Canvas/GuiCamera");
+		WorldCamera = Util.Get<Transform>(GameCtr.GUIRoot, "Canvas/GuiCamera");
 	}
 	/// <summary>
 	/// Reverse lookup. Returns the key whose value is strname, or the first portrait's key when
