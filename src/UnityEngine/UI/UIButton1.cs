@@ -37,11 +37,11 @@ namespace UnityEngine.UI {
             logmager = AppFacade.Instance.GetManager<LogManager>("LogManager");
         }
         /// <summary>
-        /// Left empty so the base button's disable handling does not run.
+        /// Runs the base button's disable handling, which undoes what its enable handling set up.
         /// </summary>
         override protected void OnDisable()
         {
-
+            base.OnDisable();
         }
 	private void AnimaCompleteCall(object obj)
         {
