@@ -578,7 +578,8 @@ namespace LuaFramework
                 }
 
                 // Zero means the peer closed the connection in an orderly way, and -1 means
-                // Receive threw. Neither adds data; only the log records them.
+                // Receive threw. Neither adds data; on zero the socket is closed, as on a socket
+                // error, so it is not read again every frame.
                 if (nLen > 0)
                 {
                   
@@ -593,6 +594,8 @@ namespace LuaFramework
                 else
                 {
                     Util.Log("ReciveData is null", true, false, "<color=#ffffff>");
+                    if (nLen == 0)
+                        Closed();
                 }
             }
             // The flag stays set until the script side clears it through SetReciveFlag, so gs_recv

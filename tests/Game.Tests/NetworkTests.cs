@@ -145,6 +145,8 @@ public class NetworkTests : IDisposable
         Dispose();
         TestGame.RunUntil(() => TestGame.Logged("box\tnet_work_error\t10053"), 60);
         Assert.Equal(5, Count("  time</color>"));
+        // The server's close is read once, not every frame until the heartbeat finds the link gone.
+        Assert.Equal(1, Count("ReciveData is null"));
         Assert.Equal(1, Count("box\t"));
         Assert.False(net.bReconnecting);
         Assert.False(Gm.WaitObj.gameObject.activeSelf);
