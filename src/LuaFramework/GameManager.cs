@@ -605,7 +605,7 @@ namespace LuaFramework
             bool bValue = m.Success;
             if (bValue == false)
             {
-                r = new Regex("^[(\\w)+(\\.\\w+)*]{4,30}@(\\w)+((\\.\\w{2,3}){1,3})$");
+                r = new Regex("^(?=[\\w.-]{4,30}@)(\\w)+([-.]\\w+)*@(\\w)+([-.]\\w+)*(\\.\\w{2,})$");
                 m = r.Match(strInfo);
                 bValue = m.Success;
             }

@@ -160,6 +160,7 @@ public class GameManagerTests
         Start();
         GameManager gm = Gm;
         Assert.True(gm.CheckUserName("tom_1") && gm.CheckUserName("tom.smith@mail.com"));
+        Assert.True(gm.CheckUserName("jean-luc@my-mail.info") && gm.CheckUserName("tom.smith@mail.company.com"));
         Assert.False(gm.CheckUserName("tom") || gm.CheckUserName("to m1") || gm.CheckUserName("t@mail.com"));
         Assert.True(gm.CheckPassword("abcd"));
         Assert.False(gm.CheckPassword("abc") || gm.CheckPassword("ab cd") || gm.CheckPassword(new string('a', 33)));
