@@ -649,6 +649,12 @@ namespace LuaFramework
                     send_start_tm = Time.time;
                     SocketError errorCode;
                     IAsyncResult ar = ClientSock.BeginSend(sendMsg, 0, sendMsg.Length, SocketFlags.None, out errorCode, new AsyncCallback(sendCallback), ClientSock);
+                    // A send that fails at once is reported in errorCode, and no callback follows.
+                    if (errorCode != SocketError.Success)
+                    {
+                        Util.Log("send message error", true, false, "<color=#ffffff>");
+                        bSendComplated = true;
+                    }
                 }
             }
             catch (SocketException)
@@ -675,8 +681,17 @@ namespace LuaFramework
 
         private void sendCallback(IAsyncResult asyncSend)
         {
-            int ncount = ClientSock.EndSend(asyncSend);
-            // Set from the socket callback thread while MsgSend reads it on the main thread.
+            try
+            {
+                // The socket the send began on: ClientSock may be closed or replaced meanwhile.
+                int ncount = ((Socket)asyncSend.AsyncState).EndSend(asyncSend);
+            }
+            catch
+            {
+                Util.Log("send message error", true, false, "<color=#ffffff>");
+            }
+            // Set from the socket callback thread while MsgSend reads it on the main thread; also
+            // after a failed send, so the next packet still goes out.
             bSendComplated = true;    //might be cross-threading issue here
             if (!AppConst.bPostInfoToServer)
             {
