@@ -1014,7 +1014,7 @@ namespace LuaFramework
         {
             if (hash.Count > 0)
             {
-                float fValue = (float)(10 / hash.Count);
+                float fValue = 10f / hash.Count;
                 int nIndex = 0;
                 foreach (DictionaryEntry entry in hash)
                 {
