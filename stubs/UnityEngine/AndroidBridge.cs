@@ -50,7 +50,6 @@ namespace UnityEngine
         public IntPtr GetRawObject() { return IntPtr.Zero; }
         public IntPtr GetRawClass() { return IntPtr.Zero; }
 
-        public FieldType Get<FieldType>(string fieldName) { return AndroidBridge.Record<FieldType>(className, fieldName, null); }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { return AndroidBridge.Record<ReturnType>(className, methodName, args); }
         public void CallStatic(string methodName, params object[] args) { AndroidBridge.Record<object>(className, methodName, args); }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return AndroidBridge.Record<ReturnType>(className, methodName, args); }
