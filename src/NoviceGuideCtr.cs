@@ -1110,8 +1110,8 @@ public class NoviceGuideCtr : MonoBehaviour
 		tmpcityatk.transform.localPosition = Vector3.zero;
 		tmpcityatk.transform.localScale = Vector3.one;
 		tmpcityatk.transform.SetSiblingIndex(3);
-		CityAtkCtr citycar = tmpcityatk.GetComponent<CityAtkCtr>();
-		StartCoroutine(citycar.Begnin(GameObject.FindGameObjectWithTag("GuiCamera").transform.localPosition, this));
+		CityAtkCtr cityAtkCtr = tmpcityatk.GetComponent<CityAtkCtr>();
+		StartCoroutine(cityAtkCtr.Begnin(GameObject.FindGameObjectWithTag("GuiCamera").transform.localPosition, this));
 		// Game state 11 is set while the animation runs, and EndCityAnima sets 9.
 		GameCtr.SetCurGameState(11);
 	}
@@ -1233,10 +1233,10 @@ public class NoviceGuideCtr : MonoBehaviour
 		// With the default 30 s, it appears at 30 s.
 		if(GameCtr != null && GameCtr.nGameState == 0 && GameCtr.GetGameState() == 9 && bStartRecord && Time.time - fRecordStart > fMaxRecord)
 		{
-			float SuLe = Time.time - fRecordStart;
+			float fIdleTime = Time.time - fRecordStart;
 			if(bGuiding)
 			{
-				if(SuLe > 10)
+				if(fIdleTime > 10)
 				{
 					SetExitGuideBtnAct(true);
 					fRecordStart = Time.time;
@@ -1244,7 +1244,7 @@ public class NoviceGuideCtr : MonoBehaviour
 			}
 			else
 			{
-				if(bGuideGame && SuLe > fMaxRecord && citymager.GetBuildLV(10) > 5)
+				if(bGuideGame && fIdleTime > fMaxRecord && citymager.GetBuildLV(10) > 5)
 				{
 					if(!PanelCtr.CheckUIActive())
 					{

@@ -20,11 +20,11 @@ public class meshdepth : MonoBehaviour {
 
         // GetComponentsInChildren also returns this object's own Renderer, so every child shares
         // one order.
-        Renderer[] readerChild = this.GetComponentsInChildren<Renderer>();
-        for (int a = 0; a < readerChild.Length; a++)
+        Renderer[] renderChild = this.GetComponentsInChildren<Renderer>();
+        for (int a = 0; a < renderChild.Length; a++)
         {
-            readerChild[a].sortingLayerName = "UIEffect";
-            readerChild[a].sortingOrder = order;
+            renderChild[a].sortingLayerName = "UIEffect";
+            renderChild[a].sortingOrder = order;
         }
     }
     // Update is called once per frame
