@@ -1105,7 +1105,7 @@ public class NoviceGuideCtr : MonoBehaviour
 		Init();
 		logmager.AddDataToList("NewbieCityAtk", "start", "Newbie");
 		GameObject prefabCityAtk = Resources.Load("CityAtk") as GameObject;
-		GameObject tmpcityatk = Instantiate(prefabCityAtk) as GameObject;
+		GameObject tmpcityatk = Instantiate(prefabCityAtk);
 		tmpcityatk.transform.SetParent(Util.Get<Transform>(gamemager.GUIRoot, "Canvas/CityMap/Map"));
 		tmpcityatk.transform.localPosition = Vector3.zero;
 		tmpcityatk.transform.localScale = Vector3.one;
