@@ -107,7 +107,7 @@ public class AllAnimaCtr : MonoBehaviour {
 			}
 		} else {
 
-			Transform temp = null;
+			Transform temp;
 			for (int i = 0; i < 4; i++) {
 				temp = transform.FindChild ("walkman" + i);
 				if (temp != null) {
@@ -169,7 +169,7 @@ public class AllAnimaCtr : MonoBehaviour {
 	{
 		Init ();
 		BuildAnimaData buildanima = new BuildAnimaData ();
-		buildanima.UpObj = GameObject.Instantiate(BuildPre) as GameObject;
+		buildanima.UpObj = GameObject.Instantiate(BuildPre);
 	
 		buildanima.UpObj.SetActive (true);
 		buildanima.UpObj.transform.SetParent (DownParent);
@@ -185,7 +185,7 @@ public class AllAnimaCtr : MonoBehaviour {
 
 		AnimaList.Add (tempanima);
 
-		buildanima.DownObj = GameObject.Instantiate (BuildPre) as GameObject;
+		buildanima.DownObj = GameObject.Instantiate (BuildPre);
 		buildanima.DownObj.SetActive (true);
 		buildanima.DownObj.transform.SetParent (transform);
 		buildanima.DownObj.transform.localScale = Vector3.one;
@@ -222,7 +222,7 @@ public class AllAnimaCtr : MonoBehaviour {
 		}
 
 		if (bShow) {
-			GameObject temp1 = GameObject.Instantiate(BuildCompleteeffect) as GameObject;
+			GameObject temp1 = GameObject.Instantiate(BuildCompleteeffect);
 			temp1.transform.SetParent (transform);
 			temp1.transform.position = data.UpObj.transform.position;
 			temp1.transform.localScale = Vector3.one;

@@ -82,7 +82,7 @@ public class BuilderAnima : SceneAnima {
 			return transform.GetChild(nPos);		
 		}
 		GameObject pre = transform.FindChild("March").gameObject;
-		GameObject tempobj = GameObject.Instantiate(pre) as GameObject;
+		GameObject tempobj = GameObject.Instantiate(pre);
 		tempobj.transform.SetParent(pre.transform.parent);
 		tempobj.transform.localScale = Vector3.one;
 		return tempobj.transform;

@@ -628,9 +628,6 @@ namespace LuaFramework
             }
 
 
-            int nlv = root.nLv;
-            // Levels below 1 are clamped to 1, but nlv is not used afterwards.
-            nlv = nlv < 1 ? 1 : nlv;
             string strIcon = "build_" + root.nBuildType + "_1";
             // Every branch adds the same suffix, so an IronMIne icon always ends in _1_1.
             if (root.nBuildType == (int)BuildType.IronMIne)
@@ -693,8 +690,7 @@ namespace LuaFramework
                         // the building's own space; reparenting then keeps that world position
                         // under the board layer.
                         obj.transform.SetParent(root.transform);
-                        Vector3 v2 = new Vector3(0, 136, 0);
-                        obj.transform.localPosition = v2;
+                        obj.transform.localPosition = new Vector3(0, 136, 0);
                         obj.transform.SetParent(boardTxtParent);
                         obj.transform.localScale = Vector3.one;
                         obj.name = root.nPos.ToString();
@@ -858,7 +854,7 @@ namespace LuaFramework
 
         public void ViewBuild(int nType, int nSel)
         {
-            RootData sel = null;
+            RootData sel;
             // A type of zero or less means use the building at nSel; an empty position hides its
             // images and stops.
             if (nType <= 0)
@@ -875,7 +871,6 @@ namespace LuaFramework
                     {
                         sel.DataList[i].BuildRect.gameObject.SetActive(false);
                     }
-                    sel = null;
                     return;
                 }
                 nType = sel.nBuildType;
@@ -955,7 +950,7 @@ namespace LuaFramework
 
             if (obj != null)
             {
-                int nID = 0;
+                int nID;
                 int.TryParse(obj.name, out nID);
                 Util.CallGlobalMethod("harvest_res", nID);
             }
@@ -974,7 +969,7 @@ namespace LuaFramework
                 repairname = Repair.transform.GetChild(0).name;
             }
 
-            int nID = 0;
+            int nID;
             int.TryParse(repairname, out nID);
             Util.CallGlobalMethod("click_build_ef", nID, endtime);
         }
