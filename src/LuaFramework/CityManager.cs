@@ -22,7 +22,7 @@ namespace LuaFramework
         private Vector2 vCenterOffset;
         private GameObject Repair;
         private string repairname;
-        private GameObject citybuildanima;
+        private GameObject citybuildroot;
 
         public Transform boardParent;
         public Transform boardTxtParent;
@@ -503,8 +503,8 @@ namespace LuaFramework
                 Util.Log("root" + nPos + " Is Null!!", true);
                 return;
             }
-            citybuildanima = CityTrans.FindChild("Build").gameObject;
-            build_root = citybuildanima.transform.FindChild(nPos.ToString()).gameObject;
+            citybuildroot = CityTrans.FindChild("Build").gameObject;
+            build_root = citybuildroot.transform.FindChild(nPos.ToString()).gameObject;
             up = build_root.transform.FindChild("up").gameObject;
             down = build_root.transform.FindChild("down").gameObject;
 
@@ -820,8 +820,8 @@ namespace LuaFramework
             fBuildCallTime = Time.time;
 
             // The bounce only plays when the building's first image is visible.
-            Transform up = obj.transform.FindChild("Image0");
-            if (up.gameObject.activeSelf)
+            Transform image0 = obj.transform.FindChild("Image0");
+            if (image0.gameObject.activeSelf)
             {
                 ClickBuildAnima(obj);
             }
@@ -1213,7 +1213,7 @@ namespace LuaFramework
             CityTrans = null;
             Repair = null;
             repairname = null;
-            citybuildanima = null;
+            citybuildroot = null;
             boardParent = null;
             boardTxtParent = null;
             buildAnimaParent = null;
