@@ -184,7 +184,6 @@ namespace LuaFramework
             HideColor = new Color(0f, 0f, 0f, 0f);
             ShowColor = new Color(0f, 0f, 0f, 1f);
 
-            System.DateTime nowtime = DateTime.Now;
             GameObject obj = GameObject.Find("GUIRoot/Canvas1/GuiCamera1/Cover/loading/Text");
             if (obj != null)
             {
@@ -286,7 +285,7 @@ namespace LuaFramework
                 if (msgbox == null)
                 {
                     GameObject obj = Resources.Load("loading_tips") as UnityEngine.GameObject;
-                    obj = GameObject.Instantiate(obj) as UnityEngine.GameObject;
+                    obj = GameObject.Instantiate(obj);
                     obj.transform.SetParent(Util.Get<Transform>(GUIRoot, "Canvas1/GuiCamera1"));
                     obj.transform.localPosition = Vector3.zero;
                     obj.transform.localScale = Vector3.one;
@@ -504,7 +503,7 @@ namespace LuaFramework
                 if (waitscr == null)
                 {
                     GameObject obj = Resources.Load("WaitPanel") as UnityEngine.GameObject;
-                    obj = GameObject.Instantiate(obj) as UnityEngine.GameObject;
+                    obj = GameObject.Instantiate(obj);
                     obj.transform.SetParent(this.LoginRoot);
                     obj.transform.localPosition = Vector3.zero;
                     obj.transform.localScale = Vector3.one;
@@ -750,7 +749,7 @@ namespace LuaFramework
             fScreenW = 720f / (nW);
             fScreenH = 1280f / (nH);
 
-            float scaleHeight = 0;
+            float scaleHeight;
             float fDstH = 9f / 16f;
             float viewAspect = (float)nW / (float)nH;
             if (Mathf.Abs(fDstH - viewAspect) < 0.1f)
@@ -1234,7 +1233,7 @@ namespace LuaFramework
             if (requestEffect.asset == null)
                 yield break;
 
-            UnityEngine.Object pre = requestEffect.asset as UnityEngine.Object;
+            UnityEngine.Object pre = requestEffect.asset;
             GameObject effect = GameObject.Instantiate(pre) as GameObject;
             act(effect);
 
@@ -1494,8 +1493,7 @@ namespace LuaFramework
                 {
                     if (call != null)
                     {
-                        string strDBID = System.Text.Encoding.UTF8.GetString(dbdata.ByteData);
-                        call(strDBID);
+                        call(System.Text.Encoding.UTF8.GetString(dbdata.ByteData));
                     }
                 }
             });
@@ -1561,14 +1559,14 @@ namespace LuaFramework
         //由于数据判断异常，此处判空兼容一下
         public int GetServerID()
         {
-            int nValue = 0;
+            int nValue;
             int.TryParse(strAccountArray[3], out nValue);
             return nValue;
         }
         //由于数据判断异常，此处判空兼容一下
         public int GetRegionID()
         {
-            int nValue = 0;
+            int nValue;
             int.TryParse(strAccountArray[4], out nValue);
             return nValue;
         }
