@@ -1118,7 +1118,7 @@ public class NoviceGuideCtr : MonoBehaviour
 	/// <summary>结束流婆城动画</summary>
 	public void EndCityAnima()
 	{
-		GameCtr.SetCurGameState(9);
+		GameCtr.SetCurGameState((int)GameState.Game_Playing);
 		if(bGuideGame)
 		{
 		}
@@ -1231,7 +1231,7 @@ public class NoviceGuideCtr : MonoBehaviour
 		// Idle timer: nothing runs until fMaxRecord seconds have passed since fRecordStart. While
 		// guiding, the exit button appears once 10 s have also passed, and the clock restarts.
 		// With the default 30 s, it appears at 30 s.
-		if(GameCtr != null && GameCtr.nGameState == 0 && GameCtr.GetGameState() == 9 && bStartRecord && Time.time - fRecordStart > fMaxRecord)
+		if(GameCtr != null && GameCtr.nGameState == 0 && GameCtr.GetGameState() == (int)GameState.Game_Playing && bStartRecord && Time.time - fRecordStart > fMaxRecord)
 		{
 			float fIdleTime = Time.time - fRecordStart;
 			if(bGuiding)
