@@ -44,7 +44,7 @@ namespace LuaFramework
         //各种Panel root
         private GameObject guiparent = null;
         private LocalMsgBox msgbox = null;
-        private Transform canvas3trans = null;
+        private Transform toplayertrans = null;
         private Transform up = null;
         private Image down = null;
         private Transform UIParent = null;
@@ -299,9 +299,9 @@ namespace LuaFramework
         {
             get
             {
-                if (canvas3trans == null)
-                    canvas3trans = Util.Get<Transform>(GUIRoot, "Canvas2");
-                return canvas3trans;
+                if (toplayertrans == null)
+                    toplayertrans = Util.Get<Transform>(GUIRoot, "Canvas2");
+                return toplayertrans;
             }
         }
 
@@ -1325,7 +1325,7 @@ namespace LuaFramework
             UserHash = null;
             nUserID = 0;
 
-            canvas3trans = null;
+            toplayertrans = null;
             up = null;
             down = null;
             UIParent = null;
@@ -1708,8 +1708,8 @@ namespace LuaFramework
 
         public bool IsMe(string strName)
         {
-            string strKey = Convert.ToString(UserHash["name"]);
-            return strKey.Equals(strName);
+            string strMyName = Convert.ToString(UserHash["name"]);
+            return strMyName.Equals(strName);
         }
 
         public bool IsAllianceMember(int nID)
@@ -1741,8 +1741,8 @@ namespace LuaFramework
 
         public long GetCurServerTime()
         {
-            long NowTime = (long)(Time.unscaledTime * 1000) - GameTime;
-            return SystemTime + NowTime;
+            long ElapsedTime = (long)(Time.unscaledTime * 1000) - GameTime;
+            return SystemTime + ElapsedTime;
         }
         #endregion
 
