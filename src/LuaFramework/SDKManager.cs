@@ -62,13 +62,13 @@ namespace LuaFramework
                 // missing, the value stays empty and the lookup is retried on every access.
                 if (strCurID == string.Empty)
                 {
-                    object Id = gamemager.GetUserDataByKey("id");
-                    if (Id != null)
+                    object obj = gamemager.GetUserDataByKey("id");
+                    if (obj != null)
                     {
                         // Going through Int64 makes the text an integer whatever numeric type the
                         // user data holds. For example, a stored 12345.0 becomes "12345".
-                        long strId = Convert.ToInt64(Id);
-                        strCurID = strId.ToString();
+                        long id = Convert.ToInt64(obj);
+                        strCurID = id.ToString();
                     }
                 }
                 return strCurID;
@@ -83,10 +83,10 @@ namespace LuaFramework
                 // and it is retried on the next read.
                 if (struser == string.Empty)
                 {
-                    object Id = gamemager.GetUserDataByKey("name");
-                    if (Id != null)
+                    object obj = gamemager.GetUserDataByKey("name");
+                    if (obj != null)
                     {
-                        struser = Convert.ToString(Id);
+                        struser = Convert.ToString(obj);
                     }
                 }
                 return struser;
@@ -140,10 +140,10 @@ namespace LuaFramework
                     // support and Facebook steps ran without throwing.
                     bInitSdk = true;
 
-                    AndroidJavaClass jcjl = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                    if (jcjl != null)
+                    AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                    if (unityPlayer != null)
                     {
-                        curActivity = jcjl.GetStatic<AndroidJavaObject>("currentActivity");
+                        curActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
                         curclass = new AndroidJavaClass(KeyConst.strMainClass[AppConst.nLoginType]);
                         // The Java main class for the current login type must receive the activity
                         // here. Clipboard, language, memory, URL parsing and push all depend on
@@ -202,19 +202,19 @@ namespace LuaFramework
                 AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 
-                string idfs = jo.Call<string>("getGoogleAid");
-                Util.Log("googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n" +
-                "googleaid is " + idfs + "\n");
+                string googleAid = jo.Call<string>("getGoogleAid");
+                Util.Log("googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n" +
+                "googleaid is " + googleAid + "\n");
 
                 // CancelInvoke only affects calls scheduled through Invoke or InvokeRepeating
                 // under this exact method name.

@@ -88,9 +88,9 @@ namespace SELDATEC
                 trackerClass = new AndroidJavaClass("com.velrozo.platformsdk.EventTracker");
                 // Only the UnityPlayer class handle is disposed here. The activity it returns
                 // stays referenced through Activity.
-                using (AndroidJavaClass cajc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+                using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
                 { 
-                    Activity = cajc.GetStatic<AndroidJavaObject>("currentActivity");
+                    Activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
                 }
             }
         }
