@@ -18,7 +18,7 @@ public class SelServer : MonoBehaviour {
             if(Severscr==null)
             {
                 GameObject obj=Resources.Load("ServerList")as GameObject;
-                obj=GameObject.Instantiate(obj)as GameObject;
+                obj=GameObject.Instantiate(obj);
                 obj.transform.SetParent(GameObject.Find("GUIRoot").transform.FindChild("Canvas1/GuiCamera1"));
                 obj.transform.localPosition=Vector3.zero; 
                 obj.transform.localScale=Vector3.one;

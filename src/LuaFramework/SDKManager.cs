@@ -155,16 +155,14 @@ namespace LuaFramework
                     switch (AppConst.nLoginType)
                     {
                         case (int)ChannelType.test_fj:
-                            FJSDK newFJSDK = gameObject.AddComponent<FJSDK>();
-                            SDKScr = newFJSDK;
+                            SDKScr = gameObject.AddComponent<FJSDK>();
                             if (SDKScr != null)
                             {
                                 SDKScr.InitSDK(curActivity, curclass);
                             }
                             break;
                         case (int)ChannelType.google:
-                            channelSDK googleChannel = gameObject.AddComponent<channelSDK>();
-                            SDKScr = googleChannel;
+                            SDKScr = gameObject.AddComponent<channelSDK>();
                             if (SDKScr != null)
                             {
                                 SDKScr.InitSDK(curActivity, curclass);
@@ -183,8 +181,7 @@ namespace LuaFramework
             // class.
             else if(AppConst.nLoginType == (int)ChannelType.test_fj)
             {
-                FJSDK newFJSDK = gameObject.AddComponent<FJSDK>();
-                SDKScr = newFJSDK;
+                SDKScr = gameObject.AddComponent<FJSDK>();
                 if (SDKScr != null)
                 {
                     SDKScr.InitSDK(null,null);
@@ -339,8 +336,7 @@ namespace LuaFramework
 
             try
             {
-                string strLanguage = curclass.CallStatic<string>("getLanguage", curActivity);
-                return strLanguage;
+                return curclass.CallStatic<string>("getLanguage", curActivity);
             }
             catch (Exception e)
             {
@@ -396,8 +392,7 @@ namespace LuaFramework
             try
             {
                 // Unlike the setter, this Java call is made without the activity argument.
-                string str = curclass.CallStatic<string>("getClipBoardText");
-                return str;
+                return curclass.CallStatic<string>("getClipBoardText");
             }
             catch (Exception e)
             {
@@ -417,8 +412,7 @@ namespace LuaFramework
 
             try
             {
-                string strLanguage = curclass.CallStatic<string>("getCurPhoneMemInfo", curActivity);
-                return strLanguage;
+                return curclass.CallStatic<string>("getCurPhoneMemInfo", curActivity);
             }
             catch (Exception e)
             {
@@ -687,7 +681,7 @@ namespace LuaFramework
 
                 // The request is only started here. The success log and the cancel happen before
                 // any response arrives.
-                WWW www = new WWW(strGCMURL);
+                new WWW(strGCMURL);
                 Util.Log("send gcm to server success", true, false);
                 if (IsInvoking("SendGCM"))
                 {
