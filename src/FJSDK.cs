@@ -372,19 +372,19 @@ public class FJSDK : channelSDK
 
     IEnumerator PostGuestLogin(string username, string password)
     {
-        string test = EncryptHMACSHA1(RequestLogin + @"&appid=" + appID + @"&channel=1" + @"&password=" + MD5Encrypt32(password) + @"&username=" + username + @"&" + appKey, appKey);
+        string sign = EncryptHMACSHA1(RequestLogin + @"&appid=" + appID + @"&channel=1" + @"&password=" + MD5Encrypt32(password) + @"&username=" + username + @"&" + appKey, appKey);
         WWWForm form = new WWWForm();
         form.AddField("appid", appID);
         form.AddField("channel", 1);
         form.AddField("password", MD5Encrypt32(password));
         form.AddField("username", username);
-        form.AddField("sign", test);
+        form.AddField("sign", sign);
 
         WWW www = new WWW(s_LoginServerURL + RequestLogin, form);
         yield return www;
         if (www.error != null)
         {
-            Debuger.Log("error is login:" + www.error + "  " + test);
+            Debuger.Log("error is login:" + www.error + "  " + sign);
             ShowTip(www.error);
 
             LoginResultFail(FAIL);
@@ -393,7 +393,7 @@ public class FJSDK : channelSDK
         {
             Debuger.Log("request ok login: " + www.text);
             var result = JsonUtility.FromJson<loginBackMsg>(www.text);
-            if (result.rs == 0)
+            if (result.rs == SUCCESS)
             {
                 // success
                 m_GuestUsername = username;
@@ -413,20 +413,20 @@ public class FJSDK : channelSDK
 
     IEnumerator PostGuestRegister(string username, string password)
     {
-        string test = EncryptHMACSHA1(RequestRegister + @"&appid=" + appID + @"&channel=1" + @"&password=" + password + @"&username=" + username + @"&" + appKey, appKey);
+        string sign = EncryptHMACSHA1(RequestRegister + @"&appid=" + appID + @"&channel=1" + @"&password=" + password + @"&username=" + username + @"&" + appKey, appKey);
         WWWForm form = new WWWForm();
         form.AddField("appid", appID);
         form.AddField("channel", 1);
         form.AddField("password", password);
         form.AddField("username", username);
         form.AddField("password", password);
-        form.AddField("sign", test);
+        form.AddField("sign", sign);
 
         WWW www = new WWW(s_LoginServerURL + RequestRegister, form);
         yield return www;
         if (www.error != null)
         {
-            Debuger.Log("error is register:" + www.error + "  " + test);
+            Debuger.Log("error is register:" + www.error + "  " + sign);
             ShowTip(www.error);
         }
         else
@@ -447,18 +447,18 @@ public class FJSDK : channelSDK
 
     IEnumerator PostLogin(string username, string password)
     {
-        string test = EncryptHMACSHA1(RequestLogin + @"&appid=" + appID + @"&password=" + MD5Encrypt32(password) + @"&username=" + username + @"&" + appKey, appKey);
+        string sign = EncryptHMACSHA1(RequestLogin + @"&appid=" + appID + @"&password=" + MD5Encrypt32(password) + @"&username=" + username + @"&" + appKey, appKey);
         WWWForm form = new WWWForm();
         form.AddField("appid", appID);
         form.AddField("password", MD5Encrypt32(password));
         form.AddField("username", username);
-        form.AddField("sign", test);
+        form.AddField("sign", sign);
 
         WWW www = new WWW(s_LoginServerURL + RequestLogin, form);
         yield return www;
         if (www.error != null)
         {
-            Debuger.Log("error is login:" + www.error + "  " + test);
+            Debuger.Log("error is login:" + www.error + "  " + sign);
             ShowTip(www.error);
 
             LoginResultFail(FAIL);
@@ -467,7 +467,7 @@ public class FJSDK : channelSDK
         {
             Debuger.Log("request ok login: " + www.text);
             var result = JsonUtility.FromJson<loginBackMsg>(www.text);
-            if (result.rs == 0)
+            if (result.rs == SUCCESS)
             {
                 // success
                 m_Username = username;
@@ -487,25 +487,25 @@ public class FJSDK : channelSDK
 
     IEnumerator PostRegister(string username, string password)
     {
-        string test = EncryptHMACSHA1(RequestRegister + @"&appid=" + appID + @"&password=" + password + @"&username=" + username + @"&" + appKey, appKey);
+        string sign = EncryptHMACSHA1(RequestRegister + @"&appid=" + appID + @"&password=" + password + @"&username=" + username + @"&" + appKey, appKey);
         WWWForm form = new WWWForm();
         form.AddField("appid", appID);
         form.AddField("password", password);
         form.AddField("username", username);
-        form.AddField("sign", test);
+        form.AddField("sign", sign);
 
         WWW www = new WWW(s_LoginServerURL + RequestRegister, form);
         yield return www;
         if (www.error != null)
         {
-            Debuger.Log("error is register:" + www.error + "  " + test);
+            Debuger.Log("error is register:" + www.error + "  " + sign);
             ShowTip(www.error);
         }
         else
         {
             Debuger.Log("request ok register: " + www.text);
             var result = JsonUtility.FromJson<loginBackMsg>(www.text);
-            if (result.rs == 0)
+            if (result.rs == SUCCESS)
             {
                 m_Username = m_RegisterName.text;
                 m_Password = m_RegisterPassword.text;
