@@ -338,7 +338,7 @@ public class FJSDK : channelSDK
     {
         // 用机器码注册Guest账号以及密码
         m_GuestUsername = gamemager.MobileID;
-        m_GuestPassword = gamemager.MobileID.Substring(0, Math.Min(NO_CHANGE, gamemager.MobileID.Length));
+        m_GuestPassword = gamemager.MobileID.Substring(0, Math.Min(10, gamemager.MobileID.Length));
     }
 
     public static string EncryptHMACSHA1(String EncryptText, String EncryptKey)
