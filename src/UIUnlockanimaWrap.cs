@@ -89,10 +89,10 @@ public class UIUnlockanimaWrap
 	private static int get_EffectPre(IntPtr L)
 	{
 		UIUnlockanima uIUnlockanima = (UIUnlockanima)ToLua.ToObject(L, 1);
-		UnityEngine.GameObject eBject = null;
+		UnityEngine.GameObject ret = null;
 		try
 		{
-			eBject = uIUnlockanima.EffectPre;
+			ret = uIUnlockanima.EffectPre;
 		}
 		catch (Exception e)
 		{
@@ -101,7 +101,7 @@ public class UIUnlockanimaWrap
 			return LuaDLL.luaL_error(L, uIUnlockanima == null ? "attempt to index EffectPre on a nil value" : e.Message);
 		}
 		// The cast selects the UnityEngine.Object overload of Push.
-		ToLua.Push(L, (UnityEngine.Object)eBject);
+		ToLua.Push(L, (UnityEngine.Object)ret);
 		return 1;
 	}
 
@@ -109,16 +109,16 @@ public class UIUnlockanimaWrap
 	private static int get_ImageCover(IntPtr L)
 	{
 		UIUnlockanima uIUnlockanima = (UIUnlockanima)ToLua.ToObject(L, 1);
-		UnityEngine.GameObject eBject = null;
+		UnityEngine.GameObject ret = null;
 		try
 		{
-			eBject = uIUnlockanima.ImageCover;
+			ret = uIUnlockanima.ImageCover;
 		}
 		catch (Exception e)
 		{
 			return LuaDLL.luaL_error(L, uIUnlockanima == null ? "attempt to index ImageCover on a nil value" : e.Message);
 		}
-		ToLua.Push(L, (UnityEngine.Object)eBject);
+		ToLua.Push(L, (UnityEngine.Object)ret);
 		return 1;
 	}
 
