@@ -135,7 +135,7 @@ namespace LuaFramework
             try
             {
                 float fStartPIngTime = Time.realtimeSinceStartup;
-                System.Net.IPHostEntry hostInfo = (System.Net.IPHostEntry)System.Net.Dns.GetHostEntry(strUrl);
+                System.Net.IPHostEntry hostInfo = System.Net.Dns.GetHostEntry(strUrl);
                 System.Net.IPAddress[] ipAddr = hostInfo.AddressList;
                 if (ipAddr != null && ipAddr.Length > 0)
                 {
@@ -325,7 +325,7 @@ namespace LuaFramework
                 gamemager.SetServerIp(strSelIp + "," + nPort);
                 gamemager.ResetGame();
                 Util.CallGlobalMethod("ReSetGame");
-                gamemager.SetCurGameState(8);
+                gamemager.SetCurGameState((int)GameState.Game_ChangeSever);
                 gamemager.SetServerIp(strSelIp + "," + nPort);
                 return false;
             }
@@ -422,7 +422,7 @@ namespace LuaFramework
             {
                 gamemager.IpText.transform.parent.gameObject.SetActive(true);
             }
-            bool success = false;
+            bool success;
             {
                 // Blocks the calling thread for up to 2000 ms waiting for the connect; the result
                 // only reports whether it finished in time, and success or failure still comes
@@ -479,7 +479,7 @@ namespace LuaFramework
             Util.Log("The " + nReconnectTime + "  time", true, false, "<color=#ffffff>");
             nReconnectTime++;
             ClientSock = new Socket(IPType, SocketType.Stream, ProtocolType.Tcp);
-            IAsyncResult result = ClientSock.BeginConnect(SeverIP, new AsyncCallback(reconnectCallback), ClientSock);
+            ClientSock.BeginConnect(SeverIP, new AsyncCallback(reconnectCallback), ClientSock);
             Util.Log("connectIP:" + SeverIP.ToString(), true, false, "<color=#ffffff>");
             gamemager.IpText.text = SeverIP.ToString();
             fStartConnectTime = Time.time;
@@ -648,7 +648,7 @@ namespace LuaFramework
                     bSendComplated = false;
                     send_start_tm = Time.time;
                     SocketError errorCode;
-                    IAsyncResult ar = ClientSock.BeginSend(sendMsg, 0, sendMsg.Length, SocketFlags.None, out errorCode, new AsyncCallback(sendCallback), ClientSock);
+                    ClientSock.BeginSend(sendMsg, 0, sendMsg.Length, SocketFlags.None, out errorCode, new AsyncCallback(sendCallback), ClientSock);
                     // A send that fails at once is reported in errorCode, and no callback follows.
                     if (errorCode != SocketError.Success)
                     {
@@ -684,7 +684,7 @@ namespace LuaFramework
             try
             {
                 // The socket the send began on: ClientSock may be closed or replaced meanwhile.
-                int ncount = ((Socket)asyncSend.AsyncState).EndSend(asyncSend);
+                ((Socket)asyncSend.AsyncState).EndSend(asyncSend);
             }
             catch
             {
