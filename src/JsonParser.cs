@@ -12,10 +12,9 @@ public class JsonParser
         suc = true;
         try
         {
-            suc = true;
             return (T)jreader.Deserialize(0, typeof(T));
         }
-        catch (Exception ex)
+        catch (Exception)
         {
             lastIndex = jreader.GetParsingIndex();
             lastString = jreader.getLastString();
@@ -30,7 +29,6 @@ public class JsonParser
 
     public static T Parse<T>(string str)
     {
-        var suc = true;
-        return Parse<T>(str, out suc);
+        return Parse<T>(str, out _);
     }
 }

@@ -30,7 +30,7 @@ public class RootData : MonoBehaviour
     {
         get
         {
-            int n = 0;
+            int n;
             int.TryParse(name, out n);
             return n;
         }

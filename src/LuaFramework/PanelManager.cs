@@ -274,7 +274,6 @@ namespace LuaFramework {
             }
             var topPanel = _panelStack.Pop();
             topPanel.Free();
-            topPanel = null;
             // panelCur must be cleared before PushPanel. Otherwise its same-name check and its
             // disable step would act on the freed panel.
             panelCur = null;
@@ -436,7 +435,7 @@ namespace LuaFramework {
         {
             if (ab == null)
             { yield break; }
-            AssetBundleRequest request = null;
+            AssetBundleRequest request;
             // Exceptions from starting the load are only logged and call is not invoked. Later
             // failures call it with null.
             try
