@@ -174,14 +174,14 @@ namespace LuaFramework {
             Stack<LuaBehaviour> panelStack = new Stack<LuaBehaviour>();
             while (_panelStack.Count > 0)
             {
-                var panelCur = _panelStack.Pop();
-                if (panelCur.name.Equals(strName))
+                var panel = _panelStack.Pop();
+                if (panel.name.Equals(strName))
                 {
-                    dbmager.RemoveBundle(panelCur.name);
-                    panelCur.Free();
+                    dbmager.RemoveBundle(panel.name);
+                    panel.Free();
                     continue;
                 }
-                panelStack.Push(panelCur);
+                panelStack.Push(panel);
             }
             _panelStack.Clear();
 
@@ -225,9 +225,9 @@ namespace LuaFramework {
             // Frees every panel and its bundle. panelCur is left as it is.
             while (_panelStack.Count > 0)
             {
-                var panelCur = _panelStack.Pop();
-                dbmager.RemoveBundle(panelCur.name);
-                panelCur.Free();
+                var panel = _panelStack.Pop();
+                dbmager.RemoveBundle(panel.name);
+                panel.Free();
             }
             _panelStack.Clear();
         }
@@ -239,14 +239,14 @@ namespace LuaFramework {
             {
                 // Frees only the panels parented directly under OtherRoot. Panels on the other
                 // layers stay in the stack in their original order.
-                var panelCur = _panelStack.Pop();
-                if (panelCur.transform.parent == gamemager.OtherRoot)
+                var panel = _panelStack.Pop();
+                if (panel.transform.parent == gamemager.OtherRoot)
                 {
-                    dbmager.RemoveBundle(panelCur.gameObject.name);
-                    panelCur.Free();
+                    dbmager.RemoveBundle(panel.gameObject.name);
+                    panel.Free();
                     continue;
                 }
-                panelStack.Push(panelCur);
+                panelStack.Push(panel);
             }
             _panelStack.Clear();
 
