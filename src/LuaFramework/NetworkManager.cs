@@ -44,7 +44,7 @@ namespace LuaFramework
         private int nMaxReconnectTime = 5;
 
         private float fHeartTime = 0;
-        private float fHeartRepeatTime = 30f;
+        private float fHeartTimeout = 30f;
         private float fCheckReconnectTime = 2;
         private bool bCheckNoConnect = false;
 
@@ -191,11 +191,11 @@ namespace LuaFramework
             // is only a round trip estimate right after a reply.
             fPing = (Time.realtimeSinceStartup - fHeartTime) / 2;
             // A reply resets fHeartTime through ReciveHeartMsg. If none came within
-            // fHeartRepeatTime seconds, a grace check of fCheckReconnectTime seconds starts; a
+            // fHeartTimeout seconds, a grace check of fCheckReconnectTime seconds starts; a
             // reply inside that window clears bCheckNoConnect and cancels the reconnect. With the
             // heartbeat every 10 s and a 30 s limit, a dead link is found roughly 30 to 42 s after
             // the last reply.
-            if (!bReconnect && Time.realtimeSinceStartup - fHeartTime > fHeartRepeatTime)
+            if (!bReconnect && Time.realtimeSinceStartup - fHeartTime > fHeartTimeout)
             {
                 Util.Log("Check Is No Connect ~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~", true, false, "<color=#ffffff>");             //  Do Check
                 bCheckNoConnect = true;
@@ -864,7 +864,7 @@ namespace LuaFramework
             // s heartbeat limit rather than 30 and a 5 s send limit rather than 10.
             nMaxReconnectTime = 3;
             fHeartTime = 0;
-            fHeartRepeatTime = 10;
+            fHeartTimeout = 10;
             fCheckReconnectTime = 2;
             bCheckNoConnect = false;
             m_msgPool = new MemPool(100, 4096);
