@@ -63,13 +63,13 @@ public class UIBindChild_Image : UIBindChildBase
                 {
                     if (comHash["color"].GetType() == typeof(Hashtable))
                     {
-                        Hashtable clodhash = comHash["color"] as Hashtable;
-                        color.r = (float)Convert.ToDouble(clodhash["r"]);
-                        color.g = (float)Convert.ToDouble(clodhash["g"]);
-                        color.b = (float)Convert.ToDouble(clodhash["b"]);
-                        if (clodhash.ContainsKey("a"))
+                        Hashtable colorHash = comHash["color"] as Hashtable;
+                        color.r = (float)Convert.ToDouble(colorHash["r"]);
+                        color.g = (float)Convert.ToDouble(colorHash["g"]);
+                        color.b = (float)Convert.ToDouble(colorHash["b"]);
+                        if (colorHash.ContainsKey("a"))
                         {
-                            color.a = (float)Convert.ToDouble(clodhash["a"]);
+                            color.a = (float)Convert.ToDouble(colorHash["a"]);
                         }
                         else
                         {

@@ -37,15 +37,15 @@ public class UIBindChild_Image2 : UIBindChildBase
             {
                 // A colour entry forces the image on, even when no picture was given.
                 img.enabled = true;
-                Hashtable clodhash = (Hashtable)comHash["color"];
+                Hashtable colorHash = (Hashtable)comHash["color"];
                 // Vector4 converts to Color as x=r, y=g, z=b, w=a. All four channels must be
                 // present, or Convert gives 0. For example, a missing "a" gives a transparent
                 // image.
                 Vector4 color = Vector4.zero;
-                color.w = (float)Convert.ToDouble(clodhash["a"]);
-                color.x = (float)Convert.ToDouble(clodhash["r"]);
-                color.y = (float)Convert.ToDouble(clodhash["g"]);
-                color.z = (float)Convert.ToDouble(clodhash["b"]);
+                color.w = (float)Convert.ToDouble(colorHash["a"]);
+                color.x = (float)Convert.ToDouble(colorHash["r"]);
+                color.y = (float)Convert.ToDouble(colorHash["g"]);
+                color.z = (float)Convert.ToDouble(colorHash["b"]);
                 img.color = color;
             }
         }

@@ -54,12 +54,12 @@ public class UIBindChild_Image4 : UIBindChildBase {
                 {
                     img.enabled = true;
                 }
-                Hashtable clodhash = (Hashtable)comHash["color"];
+                Hashtable colorHash = (Hashtable)comHash["color"];
                 Vector4 color = Vector4.zero;
-                color.w = (float)System.Convert.ToDouble(clodhash["a"]);
-                color.x = (float)System.Convert.ToDouble(clodhash["r"]);
-                color.y = (float)System.Convert.ToDouble(clodhash["g"]);
-                color.z = (float)System.Convert.ToDouble(clodhash["b"]);
+                color.w = (float)System.Convert.ToDouble(colorHash["a"]);
+                color.x = (float)System.Convert.ToDouble(colorHash["r"]);
+                color.y = (float)System.Convert.ToDouble(colorHash["g"]);
+                color.z = (float)System.Convert.ToDouble(colorHash["b"]);
                 img.color = color;
             }
         }
