@@ -50,10 +50,10 @@ public class UIBindListChild_ProgBar : UIBindChild_ProgBar {
 			string freeText = ht["freeText"].ToString();
 			string speedupText = ht["speedupText"].ToString();
 			string desc = ht["desc"].ToString();
-			string arm = ht["ab"].ToString();
-			string gobj = ht["pic"].ToString();
+			string abName = ht["ab"].ToString();
+			string picName = ht["pic"].ToString();
 			mBarCtrl.Set(type, id, startTm, endTm, freeTime, CorpsId, bHelp,
-				helpText, freeText, speedupText, desc, arm, gobj);
+				helpText, freeText, speedupText, desc, abName, picName);
 			return;
 		}
 		mBarCtrl.gameObject.SetActive(false);
