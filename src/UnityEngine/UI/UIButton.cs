@@ -46,11 +46,11 @@ namespace UnityEngine.UI {
             call = null;
             bClick = false;
             base.OnPointerClick(eventData as PointerEventData);
-            string isolatepath = string.Empty;
-            string isopath = MathScr.GetPath(transform, out isolatepath);
+            string objName;
+            string path = MathScr.GetPath(transform, out objName);
             if (null != logmager)
             {
-                logmager.AddDataToList(isolatepath, isopath, string.Empty);
+                logmager.AddDataToList(objName, path, string.Empty);
             }
 
             Util.CallMethod("noviceguide", "showfingerobj", false);
@@ -130,11 +130,11 @@ namespace UnityEngine.UI {
             if (strUpSound != string.Empty) {
                 musicmager.Playsound(strUpSound);
             }
-            string isolatepath = string.Empty;
-            string isopath = MathScr.GetPath(transform, out isolatepath);
+            string objName;
+            string path = MathScr.GetPath(transform, out objName);
             if (null != logmager)
             {
-                logmager.AddDataToList(isolatepath, isopath, string.Empty);
+                logmager.AddDataToList(objName, path, string.Empty);
             }
             // Every click hides the tutorial finger.
             Util.CallMethod("noviceguide", "showfingerobj", false);

@@ -56,10 +56,10 @@ namespace UnityEngine.UI {
             {
                 base.OnPointerClick((PointerEventData)obj);
             }
-            string isolatepath = string.Empty;
-            string isopath = MathScr.GetPath(transform, out isolatepath);
+            string objName;
+            string path = MathScr.GetPath(transform, out objName);
             // logmager is not checked for null here, unlike in OnPointerUp.
-            logmager.AddDataToList(isolatepath, isopath, string.Empty);
+            logmager.AddDataToList(objName, path, string.Empty);
             Util.CallMethod("noviceguide", "showfingerobj", false);
         }
 
@@ -117,11 +117,11 @@ namespace UnityEngine.UI {
             {
                 musicmager.Playsound(strUpSound);
             }
-            string isolatepath = string.Empty;
-            string isopath = MathScr.GetPath(transform, out isolatepath);
+            string objName;
+            string path = MathScr.GetPath(transform, out objName);
             if (null != logmager)
             {
-                logmager.AddDataToList(isolatepath, isopath, string.Empty);
+                logmager.AddDataToList(objName, path, string.Empty);
             }
             Util.CallMethod("noviceguide", "showfingerobj", false);
         }

@@ -72,11 +72,11 @@ namespace UnityEngine.UI
             // The cast assumes the completion carries pointer data; ButtonUPAnima passes no
             // params, so eventData can be null there.
             base.OnPointerClick((UnityEngine.EventSystems.PointerEventData)eventData);
-            string text = string.Empty;
-            string text2 = MathScr.GetPath(base.transform, out text);
+            string objName;
+            string path = MathScr.GetPath(base.transform, out objName);
             if (this.logmager != null)
             {
-                this.logmager.AddDataToList(text, text2, string.Empty);
+                this.logmager.AddDataToList(objName, path, string.Empty);
             }
             // Hides the tutorial finger after every accepted click.
             Util.CallMethod("noviceguide", "showfingerobj", new object[]
@@ -187,11 +187,11 @@ namespace UnityEngine.UI
                 this.musicmager.Playsound(this.strUpSound, UnityEngine.Vector3.zero, true, null);
             }
             base.OnPointerClick(eventData);
-            string text = string.Empty;
-            string text2 = MathScr.GetPath(base.transform, out text);
+            string objName;
+            string path = MathScr.GetPath(base.transform, out objName);
             if (this.logmager != null)
             {
-                this.logmager.AddDataToList(text, text2, string.Empty);
+                this.logmager.AddDataToList(objName, path, string.Empty);
             }
             Util.CallMethod("noviceguide", "showfingerobj", new object[]
             {

@@ -34,10 +34,10 @@ namespace UnityEngine.UI
             }
             fClickTime = Time.time;
             base.OnPointerClick(eventData);
-            string path = string.Empty;
-            string PathStr = MathScr.GetPath(transform, out path);
+            string objName;
+            string path = MathScr.GetPath(transform, out objName);
             // No null check, unlike UIButton2, so a missing LogManager throws here.
-            logmager.AddDataToList(path, PathStr, string.Empty);
+            logmager.AddDataToList(objName, path, string.Empty);
             Util.CallMethod("noviceguide", "showfingerobj",false);
 
             if (strDownSound != string.Empty)
