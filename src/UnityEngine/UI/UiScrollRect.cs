@@ -95,35 +95,35 @@ namespace UnityEngine.UI
             // to 1300.
             float fbackpos = content.anchoredPosition.y - 100;
             float forwardpos= fbackpos + fUIHeitht + 100;
-            float ndex = fSpace;
-            float fIndex = 0;
+            float fRowStart = fSpace;
+            float fRowEnd;
             for (int i = 0; i < ChildList.Count; ++i)
             {
                 SpecialListMember member = ChildList[i];
                 // Each row occupies fHeight plus fSpace after it; the first row starts at fSpace.
-                fIndex = ndex + member.fHeight + fSpace;
+                fRowEnd = fRowStart + member.fHeight + fSpace;
                 // Rows starting above the band stay active only if they end inside it.
-                if (ndex < fbackpos)
+                if (fRowStart < fbackpos)
                 {
                     for (int j = 0; j < member.ChildList.Count; ++j)
                     {
-                        member.ChildList[j].gameObject.SetActive(fIndex > fbackpos);
+                        member.ChildList[j].gameObject.SetActive(fRowEnd > fbackpos);
                     }
                 }
                 else
                 {
                     for (int j = 0; j < member.ChildList.Count; ++j)
                     {
-                        member.ChildList[j].gameObject.SetActive(ndex < forwardpos);
+                        member.ChildList[j].gameObject.SetActive(fRowStart < forwardpos);
                     }
                 }
                 // When the last row starts in view, another node is asked for so the list keeps
                 // filling.
-                if(i == ChildList.Count - 1 && ndex < forwardpos && listScript != null)
+                if(i == ChildList.Count - 1 && fRowStart < forwardpos && listScript != null)
                 {
                     listScript.CreateNextNode();
                 }
-                ndex = fIndex;
+                fRowStart = fRowEnd;
             }
             if (luacall != null && !bSendMsg)
             {

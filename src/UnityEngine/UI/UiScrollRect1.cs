@@ -17,13 +17,13 @@ namespace UnityEngine.UI
             }
             float fbackpos = content.anchoredPosition.y - 100;
             float forwardpos = fbackpos + fUIHeitht + 100;
-            float ndex = fSpace;
-            float fIndex = 0;
+            float fRowStart = fSpace;
+            float fRowEnd;
             for (int i = 0; i < ChildList.Count; ++i)
             {
                 SpecialListMember member = ChildList[i];
-                fIndex = ndex + member.fHeight + fSpace;
-                if (ndex < fbackpos)
+                fRowEnd = fRowStart + member.fHeight + fSpace;
+                if (fRowStart < fbackpos)
                 {
                     // Rows whose ScrList is shorter than ChildList skip the extra children
                     // entirely.
@@ -31,15 +31,15 @@ namespace UnityEngine.UI
                     {
                         if (member.ScrList[j] != null)
                         {
-                            ((UiChatMember)member.ScrList[j]).SetUiActive(fIndex > fbackpos);
+                            ((UiChatMember)member.ScrList[j]).SetUiActive(fRowEnd > fbackpos);
                         }
                         else if (childscr != null)
                         {
-                            childscr.SetUIAcitiveByName(member.ChildList[j].name, fIndex > fbackpos);
+                            childscr.SetUIAcitiveByName(member.ChildList[j].name, fRowEnd > fbackpos);
                         }
                         else
                         {
-                            member.ChildList[j].gameObject.SetActive(fIndex > fbackpos);
+                            member.ChildList[j].gameObject.SetActive(fRowEnd > fbackpos);
                         }
                     }
                 }
@@ -49,19 +49,19 @@ namespace UnityEngine.UI
                     {
                         if (member.ScrList[j] != null)
                         {
-                            ((UiChatMember)member.ScrList[j]).SetUiActive(ndex < forwardpos);
+                            ((UiChatMember)member.ScrList[j]).SetUiActive(fRowStart < forwardpos);
                         }
                         else if (childscr != null)
                         {
-                            childscr.SetUIAcitiveByName(member.ChildList[j].name, ndex < forwardpos);
+                            childscr.SetUIAcitiveByName(member.ChildList[j].name, fRowStart < forwardpos);
                         }
                         else
                         {
-                            member.ChildList[j].gameObject.SetActive(ndex < forwardpos);
+                            member.ChildList[j].gameObject.SetActive(fRowStart < forwardpos);
                         }
                     }
                 }
-                ndex = fIndex;
+                fRowStart = fRowEnd;
             }
 
             if (childscr != null)
