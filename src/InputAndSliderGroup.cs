@@ -60,7 +60,7 @@ public class InputAndSliderGroup : MonoBehaviour
 
     void OnInput(string strValue)
     {
-        int n = 0;
+        int n;
         int.TryParse(strValue, out n);
         Change(n);
     }

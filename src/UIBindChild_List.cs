@@ -59,7 +59,7 @@ public class UIBindChild_List : UIBindChildBase
         }
         else
         {
-            row = (Instantiate(transform.GetChild(0).gameObject) as GameObject).transform;
+            row = Instantiate(transform.GetChild(0).gameObject).transform;
             row.SetParent(transform, false);
         }
         nCount++;

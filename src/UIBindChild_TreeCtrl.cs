@@ -39,7 +39,7 @@ public class UIBindChild_TreeCtrl : UIBindChildBase
 
     void AddRow(int nTemplate, Hashtable entries, string strTitle, string strItem)
     {
-        GameObject row = Instantiate(transform.GetChild(nTemplate).gameObject) as GameObject;
+        GameObject row = Instantiate(transform.GetChild(nTemplate).gameObject);
         row.transform.SetParent(transform, false);
         row.SetActive(true);
         mRows.Add(row);

@@ -82,7 +82,7 @@ public class UIBindListChild_Multiple_Button : UIBindChildBase {
         // must be strings, or the cast throws.
         if (o.Length > 2)
         {
-            int iIndex = 0;
+            int iIndex;
             if (!int.TryParse((string)o[2], out iIndex) && o.Length > 3)
             {
                 int.TryParse((string)o[3], out iIndex);

@@ -24,7 +24,7 @@ public class UIBindListChild_StatusCtrl : UIBindChild_StatusCtrl {
         if (o.Length > 2) {
             //useful main listitem, command with titleitem and fun Bind() 
             //titleitem is 2 or 3
-            int iIndex = 0;
+            int iIndex;
             if (!int.TryParse((string) o[2], out iIndex) && o.Length > 3) {
                 int.TryParse((string) o[3], out iIndex);
             }

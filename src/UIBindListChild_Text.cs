@@ -36,7 +36,7 @@ public class UIBindListChild_Text : UIBindChild_Text
         {
             //useful main listitem, command with titleitem and fun Bind() 
             //titleitem is 2 or 3
-            int iIndex = 0;
+            int iIndex;
             if (!int.TryParse((string)o[2], out iIndex) && o.Length > 3)
             {
                 int.TryParse((string)o[3], out iIndex);

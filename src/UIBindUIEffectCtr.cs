@@ -64,7 +64,7 @@ public class UIBindUIEffectCtr : UIBindChildBase {
 				return;
 			}
 
-			GameObject go = GameObject.Instantiate(pre) as GameObject;
+			GameObject go = GameObject.Instantiate(pre);
 			go.transform.SetParent(transform);
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localScale = Vector3.one;
