@@ -44,8 +44,7 @@ public class UIBindChild_Image3 : UIBindChildBase {
             {
                 // Hidden while loading, so neither a stale sprite nor an empty sprite shows.
                 img.enabled = false;
-                string picname = comHash["pic"].ToString();
-                imgManager.LoadWebImgae(picname, img, comHash["ab"].ToString(), (bool bdone) => {
+                imgManager.LoadWebImgae(comHash["pic"].ToString(), img, comHash["ab"].ToString(), (bool bdone) => {
                     if (bdone)
                     {
                         img.enabled = (img.sprite != null);

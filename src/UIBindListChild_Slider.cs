@@ -56,8 +56,7 @@ public class UIBindListChild_Slider : UIBindChildBase {
 
         transform.GetComponent<InputAndSliderGroup>().InitData(strName, imax, id, iCurVal, iInitValue, bShowOnly);
         if (ht.ContainsKey("btn_change")) {
-            int btn_change = Convert.ToInt32(ht["btn_change"]);
-            transform.GetComponent<InputAndSliderGroup>().SetButtons(btn_change);
+            transform.GetComponent<InputAndSliderGroup>().SetButtons(Convert.ToInt32(ht["btn_change"]));
         }
         else
         {

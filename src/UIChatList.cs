@@ -65,8 +65,7 @@ public class UIChatList : MonoBehaviour
     private void Awake()
     {
         ParentScr = transform.parent.GetComponent<UnityEngine.UI.UIScrollRect>();
-        string id = Convert.ToString(AppFacade.Instance.GetManager<LuaFramework.GameManager>("GameManager").GetUserDataByKey("id"));
-        Util.Log(id, true, false, "<color=#ffffff>");
+        Util.Log(Convert.ToString(AppFacade.Instance.GetManager<LuaFramework.GameManager>("GameManager").GetUserDataByKey("id")), true, false, "<color=#ffffff>");
     }
 
     /// <summary>
